@@ -41,7 +41,7 @@ namespace H.Games.StackEyes.Gameplay.Sound
                 // The source fading out is paused, not stopped, so it resumes from the same point
                 // later.
                 from.DOFade(0f, duration).OnComplete(() => from.Pause());
-                to.DOFade(to.volume, duration);
+                to.DOFade(1f, duration);
             }
         }
     }

@@ -8,7 +8,7 @@ namespace H.Games.StackEyes.Gameplay.Common.Utils
     /// </summary>
     public static class BoxColliderUtils
     {
-        public static Vector2 GetSize(Component component)
+        public static Vector2 GetSize(this Component component)
         {
             BoxCollider2D boxCollider = component.GetComponent<BoxCollider2D>();
 
@@ -22,7 +22,7 @@ namespace H.Games.StackEyes.Gameplay.Common.Utils
             return Vector2.zero;
         }
 
-        public static float GetWidth(Component component)
+        public static float GetWidth(this Component component)
         {
             BoxCollider2D boxCollider = component.GetComponent<BoxCollider2D>();
 
@@ -34,7 +34,7 @@ namespace H.Games.StackEyes.Gameplay.Common.Utils
             return 0;
         }
 
-        public static float GetHeight(Component component)
+        public static float GetHeight(this Component component)
         {
             BoxCollider2D boxCollider = component.GetComponent<BoxCollider2D>();
 

@@ -55,7 +55,7 @@ namespace H.Games.StackEyes.Gameplay.Game.Stack.Obstacles
         /// </summary>
         private bool CanShine()
         {
-            var isIdle = (shine.State == Star.StateEnum.Idle);
+            var isIdle = (shine.State == Star.StateEnum.Hidden);
             if (!isIdle)
             {
                 return false;

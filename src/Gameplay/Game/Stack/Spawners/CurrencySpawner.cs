@@ -64,7 +64,7 @@ namespace H.Games.StackEyes.Gameplay.Game.Stack.Spawners
         {
             for (var i = 0; i < container.GetSize(); i++)
             {
-                var item = container.Create(current);
+                var item = container.Create(i);
                 item.SetActive(false);
             }
         }

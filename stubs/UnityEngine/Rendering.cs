@@ -1,0 +1,343 @@
+// Stand-in for the Unity engine's rendering and UI types (UnityEngine: Camera, RenderTexture,
+// Texture2D, TextureFormat, Canvas, RenderMode, SpriteRenderer, Sprite, TextMesh, TrailRenderer,
+// Font; UnityEngine.UI: Text, LayoutRebuilder). Not the real engine: a plain renderer that fills
+// the camera's target with its background colour and writes real PNG files through SkiaSharp; it
+// does not draw sprites or text.
+using System;
+using System.Collections.Generic;
+using SkiaSharp;
+
+namespace UnityEngine
+{
+    /// <summary>An orthographic camera; Render fills its target texture with the background colour.</summary>
+    public sealed class Camera : Behaviour
+    {
+        public float orthographicSize { get; set; } = 5f;
+
+        /// <summary>Width over height of the view (default 9/16, a portrait phone).</summary>
+        public float aspect { get; set; } = 9f / 16f;
+
+        public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0.02f);
+
+        /// <summary>The texture Render draws into; null draws nowhere.</summary>
+        public RenderTexture targetTexture { get; set; }
+
+        /// <summary>Renders the view into targetTexture: here, fills it with backgroundColor.</summary>
+        public void Render()
+        {
+            RenderTexture target = targetTexture;
+            if (target == null)
+            {
+                return;
+            }
+            using (var canvas = new SKCanvas(target.Pixels))
+            {
+                canvas.Clear(Pixels.ToSkColor(backgroundColor));
+            }
+        }
+
+        internal override void CopyEngineState(Component original, Cloner.Map map)
+        {
+            base.CopyEngineState(original, map);
+            var source = (Camera)original;
+            orthographicSize = source.orthographicSize;
+            aspect = source.aspect;
+            backgroundColor = source.backgroundColor;
+            targetTexture = source.targetTexture;
+        }
+    }
+
+    /// <summary>A texture a camera renders into; it holds its pixels in memory.</summary>
+    public sealed class RenderTexture : Object
+    {
+        private SKBitmap pixels;
+
+        public RenderTexture(int width, int height, int depth)
+        {
+            if (width <= 0 || height <= 0)
+            {
+                throw new ArgumentException("A RenderTexture needs a positive size.");
+            }
+            this.width = width;
+            this.height = height;
+        }
+
+        /// <summary>The texture ReadPixels reads from (null: none).</summary>
+        public static RenderTexture active { get; set; }
+
+        public int width { get; private set; }
+        public int height { get; private set; }
+
+        /// <summary>The pixels, made on first use (top row first, as Skia keeps them).</summary>
+        internal SKBitmap Pixels
+        {
+            get
+            {
+                if (pixels is null)
+                {
+                    pixels = new SKBitmap(new SKImageInfo(width, height, SKColorType.Rgba8888, SKAlphaType.Premul));
+                    pixels.Erase(SKColors.Transparent);
+                }
+                return pixels;
+            }
+        }
+
+        internal void Release()
+        {
+            pixels?.Dispose();
+            pixels = null;
+        }
+    }
+
+    /// <summary>Pixel formats of Texture2D.</summary>
+    public enum TextureFormat
+    {
+        RGB24 = 3,
+    }
+
+    /// <summary>A texture in memory: ReadPixels copies from the active RenderTexture, EncodeToPNG writes a PNG.</summary>
+    public sealed class Texture2D : Object
+    {
+        private readonly int width;
+        private readonly int height;
+        private SKBitmap pixels;
+
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+        {
+            if (width <= 0 || height <= 0)
+            {
+                throw new ArgumentException("A Texture2D needs a positive size.");
+            }
+            this.width = width;
+            this.height = height;
+            // RGB24 has no alpha channel: the texture is opaque.
+            pixels = new SKBitmap(new SKImageInfo(width, height, SKColorType.Rgba8888, SKAlphaType.Opaque));
+            pixels.Erase(SKColors.Black);
+        }
+
+        /// <summary>
+        /// Copies the source rectangle of RenderTexture.active into this texture at (destX, destY).
+        /// Coordinates start at the bottom-left corner, as in Unity.
+        /// </summary>
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            RenderTexture from = RenderTexture.active;
+            if (from == null)
+            {
+                throw new InvalidOperationException("ReadPixels needs RenderTexture.active (there is no screen to read).");
+            }
+            SKBitmap target = Alive();
+            int w = (int)source.width;
+            int h = (int)source.height;
+            var sourceRect = SKRect.Create(source.x, from.height - source.y - h, w, h);
+            var destRect = SKRect.Create(destX, height - destY - h, w, h);
+            using (var canvas = new SKCanvas(target))
+            using (var paint = new SKPaint { BlendMode = SKBlendMode.Src })
+            using (var image = SKImage.FromBitmap(from.Pixels))
+            {
+                canvas.DrawImage(image, sourceRect, destRect, new SKSamplingOptions(SKFilterMode.Nearest), paint);
+            }
+        }
+
+        /// <summary>The texture as PNG file bytes.</summary>
+        public byte[] EncodeToPNG()
+        {
+            using (SKImage image = SKImage.FromBitmap(Alive()))
+            using (SKData data = image.Encode(SKEncodedImageFormat.Png, 100))
+            {
+                return data.ToArray();
+            }
+        }
+
+        private SKBitmap Alive()
+        {
+            if (pixels is null)
+            {
+                throw new InvalidOperationException("The Texture2D has been destroyed.");
+            }
+            return pixels;
+        }
+
+        internal void Release()
+        {
+            pixels?.Dispose();
+            pixels = null;
+        }
+    }
+
+    /// <summary>Colour conversions for the renderer.</summary>
+    internal static class Pixels
+    {
+        internal static SKColor ToSkColor(Color c)
+        {
+            return new SKColor(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
+        }
+
+        private static byte ToByte(float f)
+        {
+            return (byte)Math.Round(Math.Clamp(f, 0f, 1f) * 255f);
+        }
+    }
+
+    /// <summary>How a Canvas is placed: over the screen, or in front of a camera.</summary>
+    public enum RenderMode
+    {
+        ScreenSpaceOverlay = 0,
+        ScreenSpaceCamera = 1,
+    }
+
+    /// <summary>The root of a UI: its render mode and camera settings.</summary>
+    public sealed class Canvas : Behaviour
+    {
+        public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
+
+        public Camera worldCamera { get; set; }
+
+        public float planeDistance { get; set; } = 100f;
+
+        public string sortingLayerName { get; set; } = "Default";
+
+        /// <summary>
+        /// Brings every canvas up to date. This renderer keeps no pending layout or geometry (values
+        /// take effect when set), so there is nothing left to flush.
+        /// </summary>
+        public static void ForceUpdateCanvases()
+        {
+        }
+
+        internal override void CopyEngineState(Component original, Cloner.Map map)
+        {
+            base.CopyEngineState(original, map);
+            var source = (Canvas)original;
+            renderMode = source.renderMode;
+            worldCamera = map.Remap(source.worldCamera);
+            planeDistance = source.planeDistance;
+            sortingLayerName = source.sortingLayerName;
+        }
+    }
+
+    /// <summary>An image placeholder: it only has a name.</summary>
+    public sealed class Sprite : Object
+    {
+        public Sprite()
+        {
+        }
+    }
+
+    /// <summary>Shows a sprite tinted by a colour (white by default), optionally mirrored on x.</summary>
+    public sealed class SpriteRenderer : Component
+    {
+        public Sprite sprite { get; set; }
+
+        public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
+
+        public bool flipX { get; set; }
+
+        internal override void CopyEngineState(Component original, Cloner.Map map)
+        {
+            var source = (SpriteRenderer)original;
+            sprite = source.sprite;
+            color = source.color;
+            flipX = source.flipX;
+        }
+    }
+
+    /// <summary>Text shown in the world.</summary>
+    public sealed class TextMesh : Component
+    {
+        public string text { get; set; } = "";
+
+        internal override void CopyEngineState(Component original, Cloner.Map map)
+        {
+            text = ((TextMesh)original).text;
+        }
+    }
+
+    /// <summary>
+    /// A trail behind a moving object: the loop records the object's positions each frame while it
+    /// moves, Clear drops them.
+    /// </summary>
+    public sealed class TrailRenderer : Component
+    {
+        private const int MaxPoints = 64;
+        private const float MinVertexDistance = 0.1f;
+
+        private readonly List<Vector3> points = new List<Vector3>();
+
+        public float startWidth { get; set; } = 1f;
+
+        public float endWidth { get; set; } = 1f;
+
+        /// <summary>Removes every point of the trail.</summary>
+        public void Clear()
+        {
+            points.Clear();
+        }
+
+        /// <summary>Adds the object's position when it moved far enough since the last point.</summary>
+        internal void Record()
+        {
+            Vector3 position = transform.position;
+            if (points.Count > 0 && (position - points[points.Count - 1]).magnitude < MinVertexDistance)
+            {
+                return;
+            }
+            points.Add(position);
+            if (points.Count > MaxPoints)
+            {
+                points.RemoveAt(0);
+            }
+        }
+
+        internal override void CopyEngineState(Component original, Cloner.Map map)
+        {
+            var source = (TrailRenderer)original;
+            startWidth = source.startWidth;
+            endWidth = source.endWidth;
+        }
+    }
+
+    /// <summary>A font, known by its name.</summary>
+    public sealed class Font : Object
+    {
+        public Font(string name)
+        {
+            this.name = name;
+        }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    /// <summary>A UI text: its string and font.</summary>
+    public sealed class Text : Behaviour
+    {
+        public string text { get; set; } = "";
+
+        public Font font { get; set; }
+
+        internal override void CopyEngineState(Component original, Cloner.Map map)
+        {
+            base.CopyEngineState(original, map);
+            var source = (Text)original;
+            text = source.text;
+            font = source.font;
+        }
+    }
+
+    /// <summary>UI layout.</summary>
+    public static class LayoutRebuilder
+    {
+        /// <summary>
+        /// Rebuilds the layout under the transform at once. This renderer has no layout groups: sizes
+        /// are what was set, so nothing is left to rebuild.
+        /// </summary>
+        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot)
+        {
+            if (layoutRoot is null)
+            {
+                throw new ArgumentNullException(nameof(layoutRoot));
+            }
+        }
+    }
+}

@@ -1,0 +1,70 @@
+using System;
+using System.IO;
+using H.Games.StackEyes.Gameconfig;
+using H.Games.StackEyes.Gameplay.Game.Stack.Obstacles;
+using StackEyes.Example;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace StackEyes.Tests
+{
+    /// <summary>
+    /// Plays the start's scene as a player would: the shipped config (changed where a test says),
+    /// presses timed to the coming stone, and waits for what the player would see.
+    /// </summary>
+    public static class Play
+    {
+        public static Session Start(Action<StackEyesCustomConfig> change = null)
+        {
+            var config = Session.LoadConfig(Path.Combine(AppContext.BaseDirectory, "Gameconfig", "StackEyesCustomConfig.json"));
+            change?.Invoke(config);
+            return new Session(config, TextWriter.Null);
+        }
+
+        /// <summary>
+        /// Steps frame by frame until the condition holds; false when the time runs out.
+        /// </summary>
+        public static bool Until(this Session session, Func<bool> condition, float seconds = 10)
+        {
+            for (float t = 0; t < seconds; t += Host.FrameTime)
+            {
+                if (condition())
+                {
+                    return true;
+                }
+                session.Wait(Host.FrameTime);
+            }
+            return condition();
+        }
+
+        /// <summary>
+        /// Seconds until the obstacle reaches the tower's centre line.
+        /// </summary>
+        public static float TimeToCenter(Obstacle obstacle)
+        {
+            return -obstacle.transform.position.x / obstacle.Velocity.x;
+        }
+
+        /// <summary>
+        /// Taps when the obstacle is lead seconds from the centre.
+        /// </summary>
+        public static void TapAt(this Session session, Obstacle obstacle, float lead)
+        {
+            Assert.True(session.Until(() => TimeToCenter(obstacle) <= lead));
+            session.Run("tap");
+        }
+
+        /// <summary>
+        /// Plays and stacks the start stone.
+        /// </summary>
+        public static Session Started(Action<StackEyesCustomConfig> change = null)
+        {
+            var session = Start(change);
+            session.Run("play");
+            Assert.True(session.Until(() => session.Scene.Score.Score > 0));
+            return session;
+        }
+    }
+}
