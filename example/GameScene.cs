@@ -57,6 +57,8 @@ namespace StackEyes.Example
         public Zoomer Zoomer;
         public Follower Follower;
         public ObjectContainer PerfectStars;
+        public ObjectContainer Coins;
+        public SpriteRenderer Fade;
         public FireworksLauncher[] Launchers;
         public AudioSource GameMusic;
         public AudioSource[] Sounds;
@@ -297,7 +299,7 @@ namespace StackEyes.Example
                 .Set("positions", new[] { new Vector3(-0.6f, 0.2f, 0), new Vector3(0.6f, -0.2f, 0) });
             shine.enabled = false;
             go.AddComponent<RandomSpriteCollectionInitializer>();
-            go.AddComponent<TrailRenderer>();
+            go.AddComponent<TrailRenderer>().startWidth = 0;
             go.AddComponent<RectTrailRenderer>().Set("rectSize", new Vector2(2, 1)).Set("minTrailSpeed", 0.05f)
                 .Set("maxChangeAngle", 0.5f).Set("updateFrequency", 0.1f);
             if (fragile)
@@ -347,10 +349,10 @@ namespace StackEyes.Example
             Box(coin, 0.5f, 0.5f, true);
             coin.AddComponent<CurrencyController>();
 
-            var coins = Child("Coins", game).AddComponent<ObjectContainer>().Set("template", coin).Set("size", 8);
+            Coins = Child("Coins", game).AddComponent<ObjectContainer>().Set("template", coin).Set("size", 8);
             Currency = Child("CurrencySpawner", game).AddComponent<CurrencySpawner>().Set("offsetHeight", 0.3f)
                 .Set("positionRatioController", new RangeController { Min = Value(0, 0, 1), Max = Value(0.5f, 0.8f, 20) })
-                .Set("container", coins).Set("stackController", Stack).Set("spawnController", Spawn)
+                .Set("container", Coins).Set("stackController", Stack).Set("spawnController", Spawn)
                 .Set("playerController", Player);
         }
 
@@ -358,7 +360,8 @@ namespace StackEyes.Example
         {
             var go = new GameObject("Fade");
             go.transform.position = new Vector3(0, 0, -5);
-            Sprite(go, 0).color = new Color(0, 0, 0, 0);
+            Fade = Sprite(go, 0);
+            Fade.color = new Color(0, 0, 0, 0);
             return go.AddComponent<FadeController>().Set("maxFadeAlpha", 0.6f).Set("fadeInStep", 0.05f).Set("fadeOutStep", 0.05f);
         }
 

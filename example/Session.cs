@@ -39,6 +39,11 @@ namespace StackEyes.Example
 
         public GameScene Scene { get { return GameScene.Current; } }
 
+        /// <summary>
+        /// The obstacle that came last.
+        /// </summary>
+        public Obstacle Coming { get; private set; }
+
         public static StackEyesCustomConfig LoadConfig(string path)
         {
             var options = new JsonSerializerOptions { IncludeFields = true };
@@ -132,15 +137,14 @@ namespace StackEyes.Example
         public string Status()
         {
             var s = Scene;
-            var stone = s.Stack.GetCurrentStone();
             var position = s.Player.transform.position;
             var sky = s.Camera.backgroundColor;
             return string.Format(CultureInfo.InvariantCulture,
-                "t {0:0.00} | score {1} (HUD {2}) best {3} x{4} | stack {5} height {6:0.00} | player ({7:0.00}, {8:0.00}) {9} {10} | stone x {11} | coins {12} | time scale {13:0.00} | camera y {14:0.00} size {15:0.00} sky ({16:0.00}, {17:0.00}, {18:0.00}) | tutorial phase {19}",
+                "t {0:0.00} | score {1} (HUD {2}) best {3} x{4} | stack {5} height {6:0.00} | player ({7:0.00}, {8:0.00}) {9} {10} | coming x {11} | coins {12} | time scale {13:0.00} | camera y {14:0.00} size {15:0.00} sky ({16:0.00}, {17:0.00}, {18:0.00}) | tutorial phase {19}",
                 Time.realtimeSinceStartup, s.Score.Score, UnityEngine.Object.FindObjectOfType<GameplayInterfaceController>().ScoreText.text,
                 BriroVik.Save.GetGameSave<StackEyesSaveData>().GetBestScore(), s.Score.Multiplier, s.Stack.CurrentIndex,
                 s.StackHeight.Height, position.x, position.y, s.Player.Dead ? "dead" : "alive", s.Jump.State,
-                stone != null ? stone.transform.position.x.ToString("0.00", CultureInfo.InvariantCulture) : "-",
+                Coming != null ? Coming.transform.position.x.ToString("0.00", CultureInfo.InvariantCulture) : "-",
                 HCommon.Shop.SoftCurrency, Time.timeScale, s.Camera.transform.position.y, s.Camera.orthographicSize,
                 sky.r, sky.g, sky.b, s.Tutorial.GetComponent<Animator>().GetInteger("phase"));
         }
@@ -165,6 +169,9 @@ namespace StackEyes.Example
             plays.Clear();
             stars.Clear();
 
+            Coming = null;
+            s.Spawn.OnStoneCreated += stone => Coming = stone;
+            s.Spawn.OnObstacleCreated += obstacle => Coming = obstacle;
             s.Spawn.OnStoneCreated += stone => Say(string.Format("{0} comes from the {1}", Kind(stone), stone.Velocity.x > 0 ? "left" : "right"));
             s.Spawn.OnObstacleCreated += obstacle => Say(string.Format("{0} comes from the {1}", Kind(obstacle), obstacle.Velocity.x > 0 ? "left" : "right"));
             s.Spawn.OnExtraStonesCreated += () => Say("extra stones come");
@@ -223,7 +230,7 @@ namespace StackEyes.Example
         /// <summary>
         /// The kind is the spawner whose pool holds the copy.
         /// </summary>
-        private static string Kind(Obstacle obstacle)
+        public static string Kind(Obstacle obstacle)
         {
             var pool = obstacle.transform.parent.name;
             return pool.Substring(0, pool.IndexOf("Pool", StringComparison.Ordinal));

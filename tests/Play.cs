@@ -16,8 +16,15 @@ namespace StackEyes.Tests
     /// </summary>
     public static class Play
     {
+        /// <summary>
+        /// What the scripts threw while the loop ran; the engine writes it to the error output.
+        /// </summary>
+        public static readonly StringWriter Errors = new StringWriter();
+
         public static Session Start(Action<StackEyesCustomConfig> change = null)
         {
+            Errors.GetStringBuilder().Clear();
+            Console.SetError(Errors);
             var config = Session.LoadConfig(Path.Combine(AppContext.BaseDirectory, "Gameconfig", "StackEyesCustomConfig.json"));
             change?.Invoke(config);
             return new Session(config, TextWriter.Null);
@@ -54,6 +61,50 @@ namespace StackEyes.Tests
         {
             Assert.True(session.Until(() => TimeToCenter(obstacle) <= lead));
             session.Run("tap");
+        }
+
+        /// <summary>
+        /// Only plain stones come.
+        /// </summary>
+        public static void StonesOnly(StackEyesCustomConfig config)
+        {
+            config.Obstacles.Disabled = true;
+            config.SlowStones.Disabled = true;
+        }
+
+        /// <summary>
+        /// Only the one group of obstacles comes (fragile stones for none), every other time.
+        /// </summary>
+        public static void ObstaclesOnly(StackEyesCustomConfig config, GroupSpawnerData group)
+        {
+            config.SlowStones.Disabled = true;
+            config.Obstacles.ProbabilityMultiplier = 10;
+            config.SpikyStones.Disabled = group != config.SpikyStones;
+            config.Balls.Disabled = group != config.Balls;
+            if (group != null)
+            {
+                group.ProbabilityMultiplier = 10;
+            }
+        }
+
+        /// <summary>
+        /// Jumps for the coming stone and waits until it is stacked.
+        /// </summary>
+        public static Stone Stack(this Session session, float lead = 0.9f)
+        {
+            var stone = (Stone)session.Coming;
+            var score = session.Scene.Score.Score;
+            session.TapAt(stone, lead);
+            Assert.True(session.Until(() => session.Scene.Score.Score > score));
+            return stone;
+        }
+
+        /// <summary>
+        /// Lets the coming obstacle hit the player.
+        /// </summary>
+        public static void Die(this Session session)
+        {
+            Assert.True(session.Until(() => session.Scene.Player.Dead));
         }
 
         /// <summary>

@@ -150,6 +150,19 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
 
+        /// <summary>The first active scene object with this name (templates are not searched).</summary>
+        public static GameObject Find(string name)
+        {
+            foreach (GameObject go in LifeCycle.Objects)
+            {
+                if (go.name == name && LifeCycle.IsLive(go))
+                {
+                    return go;
+                }
+            }
+            return null;
+        }
+
         /// <summary>The object's own active flag.</summary>
         public bool activeSelf
         {

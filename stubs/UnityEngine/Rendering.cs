@@ -268,6 +268,12 @@ namespace UnityEngine
 
         public float endWidth { get; set; } = 1f;
 
+        /// <summary>The number of points the trail holds.</summary>
+        public int positionCount
+        {
+            get { return points.Count; }
+        }
+
         /// <summary>Removes every point of the trail.</summary>
         public void Clear()
         {

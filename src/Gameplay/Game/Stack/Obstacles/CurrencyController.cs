@@ -46,7 +46,7 @@ namespace H.Games.StackEyes.Gameplay.Game.Stack.Obstacles
             body.bodyType = RigidbodyType2D.Dynamic;
         }
 
-        private void FixedUpdate()
+        private void Update()
         {
             if (stone != null)
             {
