@@ -33,7 +33,6 @@ namespace StackEyes.Example
             HCommon.Scenes.StartupLoader = GameScene.Build;
             HCommon.Game.OnGameplayLost += () => Say("game lost");
             HCommon.Scenes.LoadStartupScene();
-            Hook();
             Wait(Host.FrameTime);
         }
 
@@ -92,6 +91,7 @@ namespace StackEyes.Example
                     break;
                 case "restart":
                     HCommon.Game.OnGameRestart();
+                    Wait(Host.FrameTime);
                     break;
                 case "key":
                     Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), argument, true));

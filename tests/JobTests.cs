@@ -96,6 +96,7 @@ namespace StackEyes.Tests
             Assert.Equal(multiplier + 1, scene.Score.Multiplier);
             Assert.Equal(score + multiplier + 1, scene.Score.Score);
             Assert.True(stone.GetComponent<StoneShine>().enabled);
+            Assert.True(session.Until(() => stone.GetComponentsInChildren<Star>()[0].State == Star.StateEnum.Visible, 1));
             session.Wait(0.5f);
             Assert.Equal(3, fireworks);
             Assert.Contains(Enumerable.Range(0, scene.PerfectStars.GetSize()),
@@ -274,7 +275,6 @@ namespace StackEyes.Tests
             session.Run("tap");
 
             session.Run("restart");
-            session.Wait(Host.FrameTime);
 
             Assert.NotSame(first, session.Scene);
             Assert.True(first.Gameplay == null);
@@ -347,7 +347,6 @@ namespace StackEyes.Tests
             session.Wait(1);
             session.Run("tap");
             session.Run("restart");
-            session.Wait(Host.FrameTime);
             var scene = session.Scene;
             var fireworks = 0;
             scene.Launchers[2].OnFireworkLaunched += () => fireworks++;

@@ -94,6 +94,7 @@ namespace StackEyes.Tests
         {
             var stone = (Stone)session.Coming;
             var score = session.Scene.Score.Score;
+            Assert.True(session.Until(() => session.Scene.Jump.State == H.Games.StackEyes.Gameplay.Game.Player.JumpController.StateEnum.Standing));
             session.TapAt(stone, lead);
             Assert.True(session.Until(() => session.Scene.Score.Score > score));
             return stone;

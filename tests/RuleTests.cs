@@ -1,0 +1,308 @@
+using System.Collections.Generic;
+using System.IO;
+using H.Common;
+using H.Games.StackEyes.Common;
+using H.Games.StackEyes.Gameconfig;
+using H.Games.StackEyes.Gameplay.Common.Math;
+using H.Games.StackEyes.Gameplay.Game;
+using H.Games.StackEyes.Gameplay.Game.Player;
+using H.Games.StackEyes.Gameplay.Game.Stack.Obstacles;
+using H.Games.StackEyes.Gameplay.Game.Stack.Spawners;
+using StackEyes.Example;
+using UnityEngine;
+using Xunit;
+
+namespace StackEyes.Tests
+{
+    /// <summary>
+    /// The rules the jobs rest on, each where it can break.
+    /// </summary>
+    public class RuleTests : System.IDisposable
+    {
+        public void Dispose()
+        {
+            Assert.Equal("", Play.Errors.ToString());
+        }
+
+        [Fact]
+        public void StackUpMargins()
+        {
+            // A centred stone on a previous stone moved beyond its half width plus margin is wrong.
+            var session = Play.Started(Play.StonesOnly);
+            var wrong = 0;
+            session.Scene.Gameplay.OnWrongStackUp += () => wrong++;
+            session.Scene.Stack.GetStone(0).transform.position += Vector3.right * 1.3f;
+            session.TapAt(session.Coming, 0.9f);
+            Assert.True(session.Until(() => session.Scene.Player.Dead));
+            Assert.Equal(1, wrong);
+
+            // A dead previous stone is not checked.
+            session = Play.Started(Play.StonesOnly);
+            var previous = session.Scene.Stack.GetStone(0);
+            previous.transform.position += Vector3.right * 1.3f;
+            previous.Die();
+            session.Stack();
+            Assert.False(session.Scene.Player.Dead);
+        }
+
+        [Fact]
+        public void MultiplierAndHighScore()
+        {
+            // A maximum of 1 never grows the multiplier, so a perfect landing scores one.
+            var session = Play.Started(c =>
+            {
+                Play.StonesOnly(c);
+                c.DisableEasyStackUp = true;
+                c.MaxPerfectMultiplier = 1;
+            });
+            var scene = session.Scene;
+            var highScores = 0;
+            scene.Score.OnHighScoreReached += () => highScores++;
+            var stone = session.Stack(1.1f);
+
+            Assert.True(stone.ShouldStackUpPerfectly);
+            Assert.Equal(1, scene.Score.Multiplier);
+            Assert.Equal(2, scene.Score.Score);
+            Assert.False(scene.Score.MaxMultiplierReached);
+
+            // Without a saved best there is no high score.
+            session.Stack(1.1f);
+            Assert.Equal(0, highScores);
+
+            // A plain landing after a perfect one clears the streak.
+            session = Play.Started(c =>
+            {
+                Play.StonesOnly(c);
+                c.DisableEasyStackUp = true;
+                c.MaxPerfectMultiplier = 5;
+            });
+            Assert.Equal(2, session.Scene.Score.Multiplier);
+            var score = session.Scene.Score.Score;
+            session.Stack(0.97f);
+            Assert.Equal(1, session.Scene.Score.Multiplier);
+            Assert.Equal(score + 1, session.Scene.Score.Score);
+        }
+
+        [Fact]
+        public void JumpStates()
+        {
+            var session = Play.Started(Play.StonesOnly);
+            var scene = session.Scene;
+            var states = new List<JumpController.StateEnum>();
+            scene.Jump.OnStateChanged += states.Add;
+
+            session.Run("press");
+            session.Wait(0.4f);
+            Assert.Equal(1.2f, scene.Jump.Multiplayer, 3);
+            session.Wait(0.6f);
+            Assert.Equal(0.6f, scene.Jump.Multiplayer, 3);
+            session.Run("release");
+            session.Wait(0.05f);
+            session.Run("tap");
+            Assert.True(session.Until(() => scene.Jump.State == JumpController.StateEnum.Standing));
+
+            Assert.Equal(new[]
+            {
+                JumpController.StateEnum.Jumping, JumpController.StateEnum.SoftFlying,
+                JumpController.StateEnum.SoftFalling, JumpController.StateEnum.SimpleFalling,
+                JumpController.StateEnum.StrongFalling, JumpController.StateEnum.Standing
+            }, states.ToArray());
+
+            // A dead player ignores presses.
+            session.Die();
+            states.Clear();
+            session.Run("tap");
+            Assert.Empty(states);
+        }
+
+        [Fact]
+        public void ValueAndRangeControllers()
+        {
+            var value = new ValueController { FromValue = 2, ToValue = 4, Duration = 10 };
+            Assert.Equal(2, value.GetValue(-1));
+            Assert.Equal(2, value.GetValue(0));
+            Assert.Equal(3, value.GetValue(5));
+            Assert.Equal(4, value.GetValue(10));
+            Assert.Equal(4, value.GetValue(30));
+
+            // Changes count at once, and a config replaces all three values.
+            value.Duration = 0;
+            Assert.Equal(4, value.GetValue(0));
+            value.Init(new ValueController { FromValue = 0, ToValue = 1, Duration = 4 });
+            Assert.Equal(0.25f, value.GetValue(1));
+
+            var range = new RangeController { Min = new ValueController { FromValue = 0, ToValue = 10, Duration = 10 }, Max = new ValueController { FromValue = 1, ToValue = 11, Duration = 10 } };
+            range.Init();
+            for (int i = 0; i < 20; i++)
+            {
+                var v = range.GetValue(5);
+                Assert.InRange(v, 5, 6);
+            }
+        }
+
+        [Fact]
+        public void GroupSpawnerProbabilityAndInterval()
+        {
+            var session = Play.Started(c => c.SlowStones.ProbabilityMultiplier = 2);
+            var slow = GameObject.Find("SlowStones").GetComponent<GroupSpawner>();
+            var balls = GameObject.Find("Balls").GetComponent<GroupSpawner>();
+
+            Assert.Equal(0.5f, slow.GetSpawnProbability(20), 3);
+            Assert.Equal(0.3f, balls.GetSpawnProbability(20), 3);
+
+            // From index 1 on, the value at index 0 stays.
+            slow.ModifySpawnProbability(10, new FloatRange { Min = 0, Max = 0.8f }, 1);
+            Assert.Equal(0.3f, slow.GetSpawnProbability(0), 3);
+            Assert.Equal(0.8f, slow.GetSpawnProbability(40), 3);
+
+            slow.Spawn(-6, 6, 0, 20, false);
+            Assert.Equal(0, slow.GetSpawnProbability(21));
+            Assert.Equal(0.8f, slow.GetSpawnProbability(22), 3);
+
+            session = Play.Started(c => c.Balls.Disabled = true);
+            Assert.Equal(0, GameObject.Find("Balls").GetComponent<GroupSpawner>().GetSpawnProbability(20));
+        }
+
+        [Fact]
+        public void SkyColorBands()
+        {
+            var session = Play.Start();
+            var camera = session.Scene.Camera;
+            session.Scene.Follower.enabled = false;
+            var sky = new[] { new Color(0.55f, 0.8f, 0.95f), new Color(0.35f, 0.6f, 0.9f), new Color(0.15f, 0.3f, 0.6f) };
+            var space = new[] { new Color(0.05f, 0.05f, 0.2f), new Color(0.1f, 0.02f, 0.15f) };
+
+            var heights = new[] { 1f, 9f, 23f, 43f };
+            var expected = new[] { sky[0], Color.Lerp(sky[0], sky[1], 0.5f), Color.Lerp(sky[2], space[0], 0.5f), Color.Lerp(space[1], space[0], 0.5f) };
+            for (int i = 0; i < heights.Length; i++)
+            {
+                camera.transform.position = new Vector3(0, heights[i], -10);
+                session.Wait(Host.FrameTime);
+                Assert.Equal(expected[i].r, camera.backgroundColor.r, 3);
+                Assert.Equal(expected[i].b, camera.backgroundColor.b, 3);
+            }
+        }
+
+        [Fact]
+        public void ZoomModes()
+        {
+            var session = Play.Started(c =>
+            {
+                Play.StonesOnly(c);
+                c.DisableEasyStackUp = true;
+            });
+            var scene = session.Scene;
+            session.Stack(1.1f);
+
+            session.TapAt(session.Coming, 1);
+            Assert.Equal(Zoomer.ZoomModeEnum.ExtraJump, scene.Zoomer.ZoomMode);
+            Assert.False(scene.Follower.ConstrainTop);
+            session.Wait(1);
+            Assert.True(scene.Camera.orthographicSize > 10.5f);
+
+            Assert.True(session.Until(() => scene.Jump.State == JumpController.StateEnum.Standing));
+            Assert.Equal(Zoomer.ZoomModeEnum.Default, scene.Zoomer.ZoomMode);
+            Assert.True(scene.Follower.ConstrainTop);
+
+            session.Die();
+            Assert.Equal(0, scene.Zoomer.ZoomIndex);
+            session.Wait(3);
+            Assert.Equal(8, scene.Camera.orthographicSize, 2);
+        }
+
+        [Fact]
+        public void EndWindowStartsAgainOnEachDeath()
+        {
+            var session = Play.Started(Play.StonesOnly);
+            var lost = 0;
+            HCommon.Game.OnGameplayLost += () => lost++;
+            session.Die();
+            session.Wait(1);
+            session.Run("continue");
+            session.Die();
+
+            session.Run("tap");
+            Assert.Equal(0, lost);
+
+            // A knocked player flying away is not idle.
+            session.Wait(4);
+            Assert.Equal(0, lost);
+        }
+
+        [Fact]
+        public void PauseKeepsTheSlowedTime()
+        {
+            var session = Play.Start();
+            session.Run("pause");
+            Assert.Equal(1, Time.timeScale);
+            Assert.False(Object.FindObjectOfType<H.Framework.Windows.WindowPrefabs>().PauseOpen);
+
+            session = Play.Started(c => Play.ObstaclesOnly(c, c.SpikyStones));
+            var spike = session.Coming;
+            Assert.True(session.Until(() => Play.TimeToCenter(spike) <= 0.6f));
+            session.Run("tap");
+            session.Wait(0.5f);
+            var slowed = Time.timeScale;
+            Assert.True(slowed < 1);
+
+            session.Run("pause");
+            session.Run("pause");
+            session.Run("resume");
+
+            Assert.Equal(slowed, Time.timeScale);
+        }
+
+        [Fact]
+        public void TutorialPhaseOrder()
+        {
+            var session = Play.Started(c => Play.ObstaclesOnly(c, null));
+            var phase = session.Scene.Tutorial.GetComponent<Animator>();
+
+            // Fragile stones are no spikes: the soft-fall phase keeps waiting.
+            session.Stack(0.6f);
+            Assert.Equal(1, phase.GetInteger("phase"));
+
+            session = Play.Started(c => Play.ObstaclesOnly(c, c.SpikyStones));
+            var scene = session.Scene;
+            phase = scene.Tutorial.GetComponent<Animator>();
+            session.TapAt(session.Coming, 0.6f);
+            Assert.Equal(2, phase.GetInteger("phase"));
+
+            // The next spawn ends the soft-fall phase, the next jump state skips the strong fall.
+            Assert.True(session.Until(() => phase.GetInteger("phase") == 3));
+            session.Stack();
+            Assert.Equal(5, phase.GetInteger("phase"));
+
+            // A fragile stone arms the forbidden strong fall, which any fall ends.
+            GameObject.Find("SpikyStones").GetComponent<GroupSpawner>().ModifySpawnProbability(0, new FloatRange { Min = 0, Max = 1 }, 0);
+            while (session.Coming.GetComponent<FragileStone>() == null)
+            {
+                session.Stack();
+            }
+            session.TapAt(session.Coming, 0.9f);
+            Assert.Equal(6, phase.GetInteger("phase"));
+            Assert.True(session.Until(() => phase.GetInteger("phase") == 7));
+        }
+
+        [Fact]
+        public void SaveKeepsTheBestScore()
+        {
+            var session = Play.Started(Play.StonesOnly);
+            session.Stack();
+            session.Die();
+            session.Wait(1);
+            session.Run("tap");
+            var save = BriroVik.Save.GetGameSave<StackEyesSaveData>();
+            Assert.Equal(2, save.GetBestScore());
+            Assert.Equal(1, save.GetGamesPlayed());
+            Assert.Equal("1\n2\n", File.ReadAllText(Path.Combine(Application.persistentDataPath, "StackEyesSave.txt")));
+
+            session.Run("restart");
+            session.Run("play");
+            Assert.True(session.Until(() => session.Scene.Score.Score == 1));
+            session.Die();
+            Assert.Equal(2, save.GetBestScore());
+            Assert.Equal(2, session.Scene.Score.HighScore);
+        }
+    }
+}
