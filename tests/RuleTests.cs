@@ -27,16 +27,22 @@ namespace StackEyes.Tests
         [Fact]
         public void StackUpMargins()
         {
-            // A centred stone on a previous stone moved beyond its half width plus margin is wrong.
-            var session = Play.Started(Play.StonesOnly);
+            // A dead previous stone is not checked; a stone beyond its half width plus margin from
+            // the centre is wrong.
+            var session = Play.Started(c =>
+            {
+                Play.StonesOnly(c);
+                c.DisableEasyStackUp = true;
+            });
             var wrong = 0;
             session.Scene.Gameplay.OnWrongStackUp += () => wrong++;
-            session.Scene.Stack.GetStone(0).transform.position += Vector3.right * 1.3f;
+            session.Scene.Stack.GetStone(0).Die();
             session.TapAt(session.Coming, 0.9f);
             Assert.True(session.Until(() => session.Scene.Player.Dead));
             Assert.Equal(1, wrong);
+            Assert.True(Mathf.Abs(session.Coming.transform.position.x) > 1);
 
-            // A dead previous stone is not checked.
+            // A centred stone is right whatever lies below a dead previous stone.
             session = Play.Started(Play.StonesOnly);
             var previous = session.Scene.Stack.GetStone(0);
             previous.transform.position += Vector3.right * 1.3f;
@@ -169,11 +175,13 @@ namespace StackEyes.Tests
             var session = Play.Start();
             var camera = session.Scene.Camera;
             session.Scene.Follower.enabled = false;
-            var sky = new[] { new Color(0.55f, 0.8f, 0.95f), new Color(0.35f, 0.6f, 0.9f), new Color(0.15f, 0.3f, 0.6f) };
+            var sky = new[] { new Color(0.55f, 0.8f, 0.95f), new Color(0.15f, 0.3f, 0.6f) };
             var space = new[] { new Color(0.05f, 0.05f, 0.2f), new Color(0.1f, 0.02f, 0.15f) };
 
-            var heights = new[] { 1f, 9f, 23f, 43f };
-            var expected = new[] { sky[0], Color.Lerp(sky[0], sky[1], 0.5f), Color.Lerp(sky[2], space[0], 0.5f), Color.Lerp(space[1], space[0], 0.5f) };
+            // The first band is flat, the first space band comes from the last sky band, and the
+            // space bands go round.
+            var heights = new[] { 1f, 23f, 43f };
+            var expected = new[] { sky[0], Color.Lerp(sky[1], space[0], 0.5f), Color.Lerp(space[1], space[0], 0.5f) };
             for (int i = 0; i < heights.Length; i++)
             {
                 camera.transform.position = new Vector3(0, heights[i], -10);

@@ -22,12 +22,6 @@ namespace H.Common
             scoreText = text;
         }
 
-        internal void Create(Font font)
-        {
-            scoreText.font = font;
-            UpdateScore(0);
-        }
-
         internal void UpdateScore(long score)
         {
             scoreText.text = score.ToString();

@@ -92,10 +92,10 @@ namespace H.Common
     /// <summary>The score HUD (the persistent "GameplayInterface" object).</summary>
     public sealed class GameplayInterfaceService
     {
-        /// <summary>Shows the HUD with the font, at score 0.</summary>
+        /// <summary>Shows the HUD at score 0 (the font is not kept).</summary>
         public void Create(Font font)
         {
-            FrameworkObjects.GameplayInterface().Create(font);
+            FrameworkObjects.GameplayInterface().UpdateScore(0);
         }
 
         /// <summary>Shows the score in the HUD's text.</summary>

@@ -15,11 +15,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public sealed class HeaderAttribute : Attribute
     {
-        internal readonly string Header;
-
         public HeaderAttribute(string header)
         {
-            Header = header;
         }
     }
 
@@ -27,13 +24,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : Attribute
     {
-        internal readonly float Min;
-        internal readonly float Max;
-
         public RangeAttribute(float min, float max)
         {
-            Min = min;
-            Max = max;
         }
     }
 
@@ -47,18 +39,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
     {
-        internal readonly Type Type0;
-        internal readonly Type Type1;
-
         public RequireComponent(Type requiredComponent)
         {
-            Type0 = requiredComponent;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2)
-        {
-            Type0 = requiredComponent;
-            Type1 = requiredComponent2;
         }
     }
 }

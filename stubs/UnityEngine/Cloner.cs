@@ -83,7 +83,7 @@ namespace UnityEngine
 
             // The copy is a root placed where the original is in the world.
             root.transform.localPosition = original.transform.position;
-            root.transform.LocalRotation = original.transform.rotation;
+            root.transform.rotation = original.transform.rotation;
 
             if (!LifeCycle.Loading)
             {

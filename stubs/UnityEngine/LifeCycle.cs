@@ -126,10 +126,6 @@ namespace UnityEngine
                     {
                         Messages.Send(script, "OnEnable");
                     }
-                    else
-                    {
-                        behaviour.OnEngineEnable();
-                    }
                 }
                 else if (!shouldBeEnabled && behaviour.LiveEnabled)
                 {

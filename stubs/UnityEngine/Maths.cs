@@ -5,7 +5,7 @@ using System;
 namespace UnityEngine
 {
     /// <summary>A 2D vector; converts implicitly to and from Vector3 (z dropped or set to 0).</summary>
-    public struct Vector2 : IEquatable<Vector2>
+    public struct Vector2
     {
         public float x;
         public float y;
@@ -17,10 +17,8 @@ namespace UnityEngine
         }
 
         public static Vector2 zero { get { return new Vector2(0f, 0f); } }
-        public static Vector2 one { get { return new Vector2(1f, 1f); } }
         public static Vector2 up { get { return new Vector2(0f, 1f); } }
         public static Vector2 down { get { return new Vector2(0f, -1f); } }
-        public static Vector2 right { get { return new Vector2(1f, 0f); } }
 
         public float magnitude { get { return (float)Math.Sqrt((double)x * x + (double)y * y); } }
 
@@ -36,28 +34,11 @@ namespace UnityEngine
 
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
         public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-        public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
         public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-        public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
         public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
-
-        /// <summary>Approximate equality, as in Unity: the two points are closer than about 1e-5.</summary>
-        public static bool operator ==(Vector2 a, Vector2 b)
-        {
-            float dx = a.x - b.x;
-            float dy = a.y - b.y;
-            return dx * dx + dy * dy < 9.99999944E-11f;
-        }
-
-        public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
 
         public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-
-        public bool Equals(Vector2 other) { return x.Equals(other.x) && y.Equals(other.y); }
-        public override bool Equals(object other) { return other is Vector2 v && Equals(v); }
-        public override int GetHashCode() { return HashCode.Combine(x, y); }
-        public override string ToString() { return string.Format("({0:F2}, {1:F2})", x, y); }
     }
 
     /// <summary>A 3D vector (positions, scales, offsets).</summary>
@@ -94,9 +75,7 @@ namespace UnityEngine
 
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-        public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-        public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
         public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
 
         /// <summary>Approximate equality, as in Unity: the two points are closer than about 1e-5.</summary>
@@ -138,15 +117,6 @@ namespace UnityEngine
         }
 
         public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
-
-        public static Quaternion Euler(float x, float y, float z)
-        {
-            double toHalfRad = Math.PI / 360.0;
-            var qx = new Quaternion((float)Math.Sin(x * toHalfRad), 0f, 0f, (float)Math.Cos(x * toHalfRad));
-            var qy = new Quaternion(0f, (float)Math.Sin(y * toHalfRad), 0f, (float)Math.Cos(y * toHalfRad));
-            var qz = new Quaternion(0f, 0f, (float)Math.Sin(z * toHalfRad), (float)Math.Cos(z * toHalfRad));
-            return Multiply(Multiply(qy, qx), qz);
-        }
 
         /// <summary>The rotation as Euler angles in degrees, each in [0, 360).</summary>
         public Vector3 eulerAngles
@@ -227,8 +197,6 @@ namespace UnityEngine
                 v.y + 2f * (q.w * cy + ccy),
                 v.z + 2f * (q.w * cz + ccz));
         }
-
-        public override string ToString() { return string.Format("({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w); }
     }
 
     /// <summary>An RGBA colour with components in 0..1.</summary>
@@ -261,13 +229,11 @@ namespace UnityEngine
                 a.b + (b.b - a.b) * t,
                 a.a + (b.a - a.a) * t);
         }
-
-        public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
     }
 
     /// <summary>
-    /// An axis-aligned rectangle given by x, y, width and height. Setting xMin/yMin keeps
-    /// xMax/yMax and the other way round, as in Unity.
+    /// An axis-aligned rectangle given by x, y, width and height. Setting yMin keeps yMax and the
+    /// other way round, as in Unity.
     /// </summary>
     public struct Rect
     {
@@ -284,20 +250,14 @@ namespace UnityEngine
             m_height = height;
         }
 
-        public float x { get { return m_x; } set { m_x = value; } }
-        public float y { get { return m_y; } set { m_y = value; } }
-        public float width { get { return m_width; } set { m_width = value; } }
-        public float height { get { return m_height; } set { m_height = value; } }
+        public float x { get { return m_x; } }
+        public float y { get { return m_y; } }
+        public float width { get { return m_width; } }
+        public float height { get { return m_height; } }
 
         public float xMin
         {
             get { return Math.Min(m_x, m_x + m_width); }
-            set
-            {
-                float oldXMax = xMax;
-                m_x = value;
-                m_width = oldXMax - m_x;
-            }
         }
 
         public float yMin
@@ -314,7 +274,6 @@ namespace UnityEngine
         public float xMax
         {
             get { return Math.Max(m_x, m_x + m_width); }
-            set { m_width = value - m_x; }
         }
 
         public float yMax
@@ -322,8 +281,6 @@ namespace UnityEngine
             get { return Math.Max(m_y, m_y + m_height); }
             set { m_height = value - m_y; }
         }
-
-        public override string ToString() { return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", m_x, m_y, m_width, m_height); }
     }
 
     /// <summary>An axis-aligned box in world space (a collider's bounds).</summary>
@@ -338,39 +295,23 @@ namespace UnityEngine
             m_extents = size * 0.5f;
         }
 
-        public Vector3 center { get { return m_center; } }
-        public Vector3 size { get { return m_extents * 2f; } }
-        public Vector3 extents { get { return m_extents; } }
         public Vector3 min { get { return m_center - m_extents; } }
         public Vector3 max { get { return m_center + m_extents; } }
-
-        public override string ToString() { return string.Format("Center: {0}, Extents: {1}", m_center, m_extents); }
     }
 
-    /// <summary>Float maths helpers; Min/Max/Abs/Clamp have int and float forms, as in Unity.</summary>
+    /// <summary>Float maths helpers; Min has int and float forms, as in Unity.</summary>
     public static class Mathf
     {
         public const float PI = (float)Math.PI;
 
         public static float Abs(float f) { return Math.Abs(f); }
-        public static int Abs(int value) { return Math.Abs(value); }
 
         public static float Min(float a, float b) { return a < b ? a : b; }
         public static int Min(int a, int b) { return a < b ? a : b; }
 
         public static float Max(float a, float b) { return a > b ? a : b; }
-        public static int Max(int a, int b) { return a > b ? a : b; }
 
         public static float Clamp(float value, float min, float max)
-        {
-            if (value < min)
-            {
-                return min;
-            }
-            return value > max ? max : value;
-        }
-
-        public static int Clamp(int value, int min, int max)
         {
             if (value < min)
             {

@@ -8,8 +8,7 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     /// <summary>
-    /// Base of everything the engine owns. A destroyed object compares equal to null, and an object
-    /// converts to false when it is null or destroyed, as in Unity.
+    /// Base of everything the engine owns. A destroyed object compares equal to null, as in Unity.
     /// </summary>
     public class Object
     {
@@ -95,11 +94,6 @@ namespace UnityEngine
         public static bool operator !=(Object x, Object y)
         {
             return !(x == y);
-        }
-
-        public static implicit operator bool(Object exists)
-        {
-            return !IsNullOrDestroyed(exists);
         }
 
         public override bool Equals(object other)
@@ -199,20 +193,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>True when the root of this object's hierarchy was kept by DontDestroyOnLoad.</summary>
-        internal bool IsPersistent
-        {
-            get
-            {
-                Transform root = transform;
-                while (!(root.parent is null))
-                {
-                    root = root.parent;
-                }
-                return root.gameObject.MarkedPersistent;
-            }
-        }
-
         /// <summary>
         /// Activates or deactivates the object: OnEnable/OnDisable run for the behaviours of it and
         /// its children whose state in the hierarchy changes (Awake first, the first time).
@@ -305,19 +285,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        /// <summary>The first component of the type (a class or an interface), or null.</summary>
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in Components)
-            {
-                if (type.IsInstanceOfType(c) && !c.IsDestroyed)
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
         /// <summary>
         /// Components of type T (a class or an interface) on this object and its descendants that are
         /// active in the hierarchy, disabled behaviours included. Template objects under a scene
@@ -389,11 +356,6 @@ namespace UnityEngine
             return gameObject.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return gameObject.GetComponent(type);
-        }
-
         public T[] GetComponentsInChildren<T>()
         {
             return gameObject.GetComponentsInChildren<T>();
@@ -434,11 +396,6 @@ namespace UnityEngine
                     LifeCycle.RefreshComponent(this);
                 }
             }
-        }
-
-        /// <summary>Called by the engine when this engine behaviour becomes live.</summary>
-        internal virtual void OnEngineEnable()
-        {
         }
 
         /// <summary>Called by the engine when this engine behaviour stops being live.</summary>

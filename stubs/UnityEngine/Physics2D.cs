@@ -22,8 +22,6 @@ namespace UnityEngine
         FreezePositionX = 1,
         FreezePositionY = 2,
         FreezeRotation = 4,
-        FreezePosition = 3,
-        FreezeAll = 7,
     }
 
     /// <summary>
@@ -91,9 +89,6 @@ namespace UnityEngine
     {
         public bool isTrigger { get; set; }
 
-        /// <summary>Centre of the shape relative to the transform, in local units.</summary>
-        public Vector2 offset { get; set; }
-
         /// <summary>The Rigidbody2D on this object or the nearest parent, or null.</summary>
         public Rigidbody2D attachedRigidbody
         {
@@ -118,9 +113,8 @@ namespace UnityEngine
             {
                 Vector3 scale = transform.LossyScale;
                 Vector3 position = transform.position;
-                var center = new Vector3(position.x + offset.x * scale.x, position.y + offset.y * scale.y, position.z);
                 Vector2 size = LocalSize(scale);
-                return new Bounds(center, new Vector3(size.x, size.y, 0f));
+                return new Bounds(position, new Vector3(size.x, size.y, 0f));
             }
         }
 
@@ -140,7 +134,6 @@ namespace UnityEngine
             base.CopyEngineState(original, map);
             var source = (Collider2D)original;
             isTrigger = source.isTrigger;
-            offset = source.offset;
         }
     }
 
@@ -188,13 +181,7 @@ namespace UnityEngine
         }
 
         /// <summary>The other side's collider.</summary>
-        public Collider2D collider { get; private set; }
-
-        /// <summary>The other side's GameObject.</summary>
-        public GameObject gameObject
-        {
-            get { return collider.gameObject; }
-        }
+        public Collider2D collider { get; }
     }
 
     /// <summary>
@@ -203,8 +190,6 @@ namespace UnityEngine
     /// </summary>
     public static class Physics2D
     {
-        private static readonly Vector2 DefaultGravity = new Vector2(0f, -9.81f);
-
         /// <summary>Boxes closer than this count as touching.</summary>
         private const float ContactTolerance = 0.01f;
         private const float PenetrationSlop = 1e-6f;
@@ -213,7 +198,7 @@ namespace UnityEngine
         private static HashSet<(int, int)> contacts = new HashSet<(int, int)>();
         private static HashSet<(int, int)> triggerContacts = new HashSet<(int, int)>();
 
-        public static Vector2 gravity { get; set; } = DefaultGravity;
+        public static Vector2 gravity { get; } = new Vector2(0f, -9.81f);
 
         /// <summary>A collider with its body and its world box, as one step sees them.</summary>
         private struct Shape
@@ -540,7 +525,6 @@ namespace UnityEngine
         {
             contacts = new HashSet<(int, int)>();
             triggerContacts = new HashSet<(int, int)>();
-            gravity = DefaultGravity;
         }
     }
 }

@@ -15,7 +15,7 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
 
         /// <summary>Width over height of the view (default 9/16, a portrait phone).</summary>
-        public float aspect { get; set; } = 9f / 16f;
+        public float aspect { get; } = 9f / 16f;
 
         public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0.02f);
 
@@ -41,7 +41,6 @@ namespace UnityEngine
             base.CopyEngineState(original, map);
             var source = (Camera)original;
             orthographicSize = source.orthographicSize;
-            aspect = source.aspect;
             backgroundColor = source.backgroundColor;
             targetTexture = source.targetTexture;
         }
@@ -65,8 +64,8 @@ namespace UnityEngine
         /// <summary>The texture ReadPixels reads from (null: none).</summary>
         public static RenderTexture active { get; set; }
 
-        public int width { get; private set; }
-        public int height { get; private set; }
+        public int width { get; }
+        public int height { get; }
 
         /// <summary>The pixels, made on first use (top row first, as Skia keeps them).</summary>
         internal SKBitmap Pixels
@@ -98,7 +97,6 @@ namespace UnityEngine
     /// <summary>A texture in memory: ReadPixels copies from the active RenderTexture, EncodeToPNG writes a PNG.</summary>
     public sealed class Texture2D : Object
     {
-        private readonly int width;
         private readonly int height;
         private SKBitmap pixels;
 
@@ -108,7 +106,6 @@ namespace UnityEngine
             {
                 throw new ArgumentException("A Texture2D needs a positive size.");
             }
-            this.width = width;
             this.height = height;
             // RGB24 has no alpha channel: the texture is opaque.
             pixels = new SKBitmap(new SKImageInfo(width, height, SKColorType.Rgba8888, SKAlphaType.Opaque));
@@ -315,19 +312,15 @@ namespace UnityEngine
 
 namespace UnityEngine.UI
 {
-    /// <summary>A UI text: its string and font.</summary>
+    /// <summary>A UI text: its string.</summary>
     public sealed class Text : Behaviour
     {
         public string text { get; set; } = "";
 
-        public Font font { get; set; }
-
         internal override void CopyEngineState(Component original, Cloner.Map map)
         {
             base.CopyEngineState(original, map);
-            var source = (Text)original;
-            text = source.text;
-            font = source.font;
+            text = ((Text)original).text;
         }
     }
 

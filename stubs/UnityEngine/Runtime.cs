@@ -152,7 +152,6 @@ namespace UnityEngine
     /// <summary>Key codes (only the keys the scripts read).</summary>
     public enum KeyCode
     {
-        None = 0,
         K = 107,
     }
 

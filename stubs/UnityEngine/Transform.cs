@@ -126,13 +126,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>World rotation as Euler angles in degrees.</summary>
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value.x, value.y, value.z); }
-        }
-
         /// <summary>Scale relative to the parent.</summary>
         public Vector3 localScale
         {
@@ -147,12 +140,6 @@ namespace UnityEngine
             {
                 return parentValue is null ? localScaleValue : Vector3.Scale(parentValue.LossyScale, localScaleValue);
             }
-        }
-
-        internal Quaternion LocalRotation
-        {
-            get { return localRotationValue; }
-            set { localRotationValue = value; }
         }
 
         /// <summary>Takes the place of another transform of the same object (AddComponent of a RectTransform).</summary>

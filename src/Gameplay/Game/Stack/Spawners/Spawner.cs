@@ -38,13 +38,13 @@ namespace H.Games.StackEyes.Gameplay.Game.Stack.Spawners
         }
 
         /// <summary>
-        /// What the speeds reached at index fromIndex they now reach at toIndex.
+        /// Moves the stack index where the speeds stop changing by toIndex - fromIndex.
         /// </summary>
         public void MoveAllIndicies(int fromIndex, int toIndex)
         {
             foreach (var config in spawnerConfigs)
             {
-                config.SpeedController.Duration *= (float)toIndex / fromIndex;
+                config.SpeedController.Duration += toIndex - fromIndex;
             }
         }
 
