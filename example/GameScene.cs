@@ -487,7 +487,7 @@ namespace StackEyes.Example
             Mountains = mountains.transform;
             var tiles = Child("GroundTiles", scenery, 0, -0.5f);
             Sprite(tiles);
-            tiles.AddComponent<HorizontalFollower>().Set("target", target).Set("width", 20f);
+            tiles.AddComponent<HorizontalFollower>().Set("target", target).Set("width", 5f);
         }
 
         private void BuildOutput(GameObject stoneTemplate)

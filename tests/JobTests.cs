@@ -214,9 +214,12 @@ namespace StackEyes.Tests
                 HCommon.Game.OnGameplayLost += () => lost++;
                 scene.Gameplay.OnWrongStackUp += () => wrong++;
 
-                session.TapAt(session.Coming, 0.9f);
+                if (!idle)
+                {
+                    session.TapAt(session.Coming, 0.9f);
+                }
                 Assert.True(session.Until(() => scene.Player.Dead));
-                Assert.Equal(1, wrong);
+                Assert.Equal(idle ? 0 : 1, wrong);
                 Assert.Equal(scene.Score.Score, BriroVik.Save.GetGameSave<StackEyesSaveData>().GetBestScore());
 
                 if (idle)
@@ -224,6 +227,7 @@ namespace StackEyes.Tests
                     session.Wait(2.5f);
                     Assert.Equal(0, lost);
                     Assert.True(session.Until(() => lost == 1, 2));
+                    Assert.Equal(0.5f, scene.Player.transform.position.y, 2);
                 }
                 else
                 {
@@ -281,6 +285,7 @@ namespace StackEyes.Tests
             Assert.Equal(-1, session.Scene.Stack.CurrentIndex);
             Assert.True(session.Scene.BestScore.gameObject.activeSelf);
             Assert.Equal("1", session.Scene.BestScore.GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("1", Play.Start(keepSave: true).Scene.BestScore.GetComponent<UnityEngine.UI.Text>().text);
         }
 
         [Fact]

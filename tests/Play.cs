@@ -21,8 +21,15 @@ namespace StackEyes.Tests
         /// </summary>
         public static readonly StringWriter Errors = new StringWriter();
 
-        public static Session Start(Action<StackEyesCustomConfig> change = null)
+        /// <summary>
+        /// A new start of the program; the save of an earlier test is gone unless kept.
+        /// </summary>
+        public static Session Start(Action<StackEyesCustomConfig> change = null, bool keepSave = false)
         {
+            if (!keepSave && Directory.Exists(Application.persistentDataPath))
+            {
+                Directory.Delete(Application.persistentDataPath, true);
+            }
             Errors.GetStringBuilder().Clear();
             Console.SetError(Errors);
             var config = Session.LoadConfig(Path.Combine(AppContext.BaseDirectory, "Gameconfig", "StackEyesCustomConfig.json"));

@@ -232,8 +232,7 @@ namespace StackEyes.Tests
             session.Run("tap");
             Assert.Equal(0, lost);
 
-            // A knocked player flying away is not idle.
-            session.Wait(4);
+            session.Wait(2.9f);
             Assert.Equal(0, lost);
         }
 

@@ -15,6 +15,25 @@ namespace H.Games.StackEyes.Gameconfig
 
         public override bool IsLocal { get { return isLocal; } }
 
+        private static string SavePath
+        {
+            get { return Path.Combine(Application.persistentDataPath, "StackEyesSave.txt"); }
+        }
+
+        /// <summary>
+        /// Reads back what was last saved locally; no file leaves the save empty.
+        /// </summary>
+        private void OnEnable()
+        {
+            if (File.Exists(SavePath))
+            {
+                string[] lines = File.ReadAllLines(SavePath);
+                gamesPlayed = long.Parse(lines[0]);
+                bestScore = long.Parse(lines[1]);
+                isLocal = true;
+            }
+        }
+
         public long GetGamesPlayed()
         {
             return gamesPlayed;
@@ -51,8 +70,7 @@ namespace H.Games.StackEyes.Gameconfig
         public override void SaveLocally()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
-            File.WriteAllText(Path.Combine(Application.persistentDataPath, "StackEyesSave.txt"),
-                              string.Format("{0}\n{1}\n", gamesPlayed, bestScore));
+            File.WriteAllText(SavePath, string.Format("{0}\n{1}\n", gamesPlayed, bestScore));
             isLocal = true;
         }
     }

@@ -194,6 +194,8 @@ namespace UnityEngine
         private const float ContactTolerance = 0.01f;
         private const float PenetrationSlop = 1e-6f;
         private const int ResolutionIterations = 4;
+        /// <summary>One fixed friction coefficient for every surface.</summary>
+        private const float Friction = 0.4f;
 
         private static HashSet<(int, int)> contacts = new HashSet<(int, int)>();
         private static HashSet<(int, int)> triggerContacts = new HashSet<(int, int)>();
@@ -396,7 +398,7 @@ namespace UnityEngine
             return moved;
         }
 
-        /// <summary>Moves the body along the axis and stops its motion back into the other side.</summary>
+        /// <summary>Moves the body along the axis and stops its motion back into the other side; a body pushed up slides with friction.</summary>
         private static void Push(Rigidbody2D body, int axis, float amount)
         {
             Vector2 p = body.position;
@@ -415,6 +417,13 @@ namespace UnityEngine
                 if (v.y * amount < 0f)
                 {
                     body.velocity = new Vector2(v.x, 0f);
+                }
+                if (amount > 0f)
+                {
+                    // Resting on a surface: its friction slows the sliding.
+                    float slowing = Friction * -gravity.y * body.gravityScale * Time.deltaTime;
+                    v = body.velocity;
+                    body.velocity = new Vector2(Math.Sign(v.x) * Math.Max(0f, Math.Abs(v.x) - slowing), v.y);
                 }
             }
         }
