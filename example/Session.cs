@@ -23,6 +23,8 @@ namespace StackEyes.Example
         private readonly Dictionary<AudioSource, int> plays = new Dictionary<AudioSource, int>();
         private readonly Dictionary<Animator, int> stars = new Dictionary<Animator, int>();
         private GameScene hooked;
+        private bool played;
+        private bool lost;
 
         public Session(StackEyesCustomConfig config, TextWriter output)
         {
@@ -32,6 +34,7 @@ namespace StackEyes.Example
             HCommon.Config.GetGameConfig().CustomConfig = config;
             HCommon.Scenes.StartupLoader = GameScene.Build;
             HCommon.Game.OnGameplayLost += () => Say("game lost");
+            HCommon.Game.OnGameplayLost += () => lost = true;
             HCommon.Scenes.LoadStartupScene();
             Wait(Host.FrameTime);
         }
@@ -62,7 +65,12 @@ namespace StackEyes.Example
                 case "":
                     break;
                 case "wait":
-                    Wait(float.Parse(argument, CultureInfo.InvariantCulture));
+                    if (!float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds))
+                    {
+                        Say("wait needs seconds: " + argument);
+                        break;
+                    }
+                    Wait(seconds);
                     break;
                 case "tap":
                     Press();
@@ -76,6 +84,13 @@ namespace StackEyes.Example
                     Release();
                     break;
                 case "play":
+                    // The framework shows its play button on the start screen only.
+                    if (!HCommon.Game.StartScreenShown || played)
+                    {
+                        Say("no play button shown");
+                        break;
+                    }
+                    played = true;
                     HCommon.Game.OnGameplayStart();
                     break;
                 case "pause":
@@ -87,6 +102,13 @@ namespace StackEyes.Example
                     HCommon.Game.OnGamePaused(new PauseState { isGamePaused = false });
                     break;
                 case "continue":
+                    // The framework offers continue on its lose window only.
+                    if (!lost)
+                    {
+                        Say("no continue button shown");
+                        break;
+                    }
+                    lost = false;
                     HCommon.Game.OnGameContinue();
                     break;
                 case "restart":
@@ -94,11 +116,23 @@ namespace StackEyes.Example
                     Wait(Host.FrameTime);
                     break;
                 case "key":
-                    Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), argument, true));
+                    if (!Enum.TryParse(argument, true, out KeyCode key))
+                    {
+                        Say("no such key: " + argument);
+                        break;
+                    }
+                    Host.PressKey(key);
                     Wait(Host.FrameTime);
                     break;
                 case "dev":
-                    HCommon.Development.Press(argument);
+                    try
+                    {
+                        HCommon.Development.Press(argument);
+                    }
+                    catch (ArgumentException)
+                    {
+                        Say("no development button: " + argument);
+                    }
                     break;
                 case "status":
                     Say(Status());
@@ -166,6 +200,8 @@ namespace StackEyes.Example
             }
 
             hooked = s;
+            played = false;
+            lost = false;
             plays.Clear();
             stars.Clear();
 

@@ -247,7 +247,8 @@ namespace StackEyes.Tests
             var scene = session.Scene;
             var dead = session.Coming;
             session.Die();
-            session.Wait(0.1f);
+            session.Wait(0.6f);
+            session.Run("tap");
 
             session.Run("continue");
 
@@ -391,6 +392,7 @@ namespace StackEyes.Tests
 
             session.Die();
             session.Wait(1);
+            session.Run("tap");
             session.Run("continue");
             Assert.Equal(8, phase.GetInteger("phase"));
             var corner = scene.Player.transform.position + new Vector3(0.5f, -0.5f, 0);

@@ -225,15 +225,16 @@ namespace StackEyes.Tests
             var lost = 0;
             HCommon.Game.OnGameplayLost += () => lost++;
             session.Die();
-            session.Wait(1);
+            session.Wait(2.5f);
+            session.Run("tap");
             session.Run("continue");
             session.Die();
 
             session.Run("tap");
-            Assert.Equal(0, lost);
+            Assert.Equal(1, lost);
 
             session.Wait(2.9f);
-            Assert.Equal(0, lost);
+            Assert.Equal(1, lost);
         }
 
         [Fact]
