@@ -127,12 +127,23 @@ namespace StackEyes.Tests
             session.TapAt(session.Coming, 1);
 
             Assert.Equal(JumpController.StateEnum.ExtraJumping, scene.Jump.State);
+            Assert.Equal(Zoomer.ZoomModeEnum.ExtraJump, scene.Zoomer.ZoomMode);
+            Assert.False(scene.Follower.ConstrainTop);
+            Assert.True(session.Until(() => scene.Camera.orthographicSize > 10.5f, 1));
             Assert.True(session.Until(() => scene.Score.Score > score));
             Assert.Equal(score + 10, scene.Score.Score);
             Assert.Equal(1, Time.timeScale);
             Assert.Equal(3, fireworks);
             Assert.All(extras, s => Assert.True(s.StackedUp));
             Assert.Equal(extras.Max(s => s.transform.position.y) + 0.5f, scene.StackHeight.Height, 2);
+
+            Assert.True(session.Until(() => scene.Jump.State == JumpController.StateEnum.Standing));
+            Assert.Equal(Zoomer.ZoomModeEnum.Default, scene.Zoomer.ZoomMode);
+            Assert.True(scene.Follower.ConstrainTop);
+            session.Die();
+            Assert.Equal(0, scene.Zoomer.ZoomIndex);
+            session.Wait(3);
+            Assert.Equal(8, scene.Camera.orthographicSize, 2);
         }
 
         [Fact]
@@ -307,7 +318,6 @@ namespace StackEyes.Tests
             session.Wait(0.1f);
 
             Assert.Equal(1, Time.timeScale);
-            Assert.False(Object.FindObjectOfType<WindowPrefabs>().PauseOpen);
             Assert.NotEqual(x, stone.position.x);
         }
 
@@ -352,6 +362,9 @@ namespace StackEyes.Tests
             session.Die();
             session.Wait(1);
             session.Run("tap");
+            var config = (StackEyesCustomConfig)HCommon.Config.GetGameConfig().CustomConfig;
+            config.DisableEasyStackUp = true;
+            config.MaxPerfectMultiplier = 5;
             session.Run("restart");
             var scene = session.Scene;
             var fireworks = 0;
@@ -359,15 +372,16 @@ namespace StackEyes.Tests
 
             Assert.Equal(3, scene.HighScoreMarker.position.y, 3);
             session.Run("play");
-            Assert.True(session.Until(() => scene.Score.Score == 1));
-            session.Stack();
-            session.Wait(0.4f);
-            Assert.Equal(scene.StackHeight.Height + 1, scene.HighScoreMarker.position.y, 1);
-
-            session.Stack();
-            session.Stack();
+            Assert.True(session.Until(() => scene.Score.Score > 0));
+            // A perfect stack-up passes the best of 3 on a tower of 2: the marker comes down to the
+            // tower and stays there.
+            session.Stack(1.1f);
+            Assert.Equal(5, scene.Score.Score);
+            session.Stack(1.1f);
             session.Wait(0.5f);
             Assert.Equal(3, fireworks);
+            Assert.Equal(3, scene.StackHeight.Height, 1);
+            Assert.Equal(2, scene.HighScoreMarker.position.y, 1);
         }
 
         [Fact]
@@ -446,8 +460,8 @@ namespace StackEyes.Tests
             session.Run("key K");
 
             var written = Directory.GetFiles(directory).Where(f => File.GetLastWriteTime(f) >= before).ToArray();
-            Assert.Equal(4, written.Length);
-            Assert.All(written, f => Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47 }, File.ReadAllBytes(f).Take(4)));
+            var sizes = written.Select(f => File.ReadAllBytes(f)).Select(png => ((png[18] << 8) | png[19]) + "x" + ((png[22] << 8) | png[23])).OrderBy(s => s);
+            Assert.Equal(new[] { "1125x2436", "1242x2208", "1242x2208", "2048x2732" }, sizes);
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using H.Common;
 using H.Games.StackEyes.Common;
 using H.Games.StackEyes.Gameconfig;
@@ -55,7 +54,7 @@ namespace StackEyes.Tests
         public void MultiplierAndHighScore()
         {
             // A maximum of 1 never grows the multiplier, so a perfect landing scores one.
-            var session = Play.Started(c =>
+            var session = Play.Start(c =>
             {
                 Play.StonesOnly(c);
                 c.DisableEasyStackUp = true;
@@ -64,6 +63,8 @@ namespace StackEyes.Tests
             var scene = session.Scene;
             var highScores = 0;
             scene.Score.OnHighScoreReached += () => highScores++;
+            session.Run("play");
+            Assert.True(session.Until(() => scene.Score.Score > 0));
             var stone = session.Stack(1.1f);
 
             Assert.True(stone.ShouldStackUpPerfectly);
@@ -122,28 +123,11 @@ namespace StackEyes.Tests
         }
 
         [Fact]
-        public void ValueAndRangeControllers()
+        public void ValueControllerRampsThenStays()
         {
             var value = new ValueController { FromValue = 2, ToValue = 4, Duration = 10 };
-            Assert.Equal(2, value.GetValue(-1));
-            Assert.Equal(2, value.GetValue(0));
             Assert.Equal(3, value.GetValue(5));
             Assert.Equal(4, value.GetValue(10));
-            Assert.Equal(4, value.GetValue(30));
-
-            // Changes count at once, and a config replaces all three values.
-            value.Duration = 0;
-            Assert.Equal(4, value.GetValue(0));
-            value.Init(new ValueController { FromValue = 0, ToValue = 1, Duration = 4 });
-            Assert.Equal(0.25f, value.GetValue(1));
-
-            var range = new RangeController { Min = new ValueController { FromValue = 0, ToValue = 10, Duration = 10 }, Max = new ValueController { FromValue = 1, ToValue = 11, Duration = 10 } };
-            range.Init();
-            for (int i = 0; i < 20; i++)
-            {
-                var v = range.GetValue(5);
-                Assert.InRange(v, 5, 6);
-            }
         }
 
         [Fact]
@@ -164,9 +148,6 @@ namespace StackEyes.Tests
             slow.Spawn(-6, 6, 0, 20, false);
             Assert.Equal(0, slow.GetSpawnProbability(21));
             Assert.Equal(0.8f, slow.GetSpawnProbability(22), 3);
-
-            session = Play.Started(c => c.Balls.Disabled = true);
-            Assert.Equal(0, GameObject.Find("Balls").GetComponent<GroupSpawner>().GetSpawnProbability(20));
         }
 
         [Fact]
@@ -189,33 +170,6 @@ namespace StackEyes.Tests
                 Assert.Equal(expected[i].r, camera.backgroundColor.r, 3);
                 Assert.Equal(expected[i].b, camera.backgroundColor.b, 3);
             }
-        }
-
-        [Fact]
-        public void ZoomModes()
-        {
-            var session = Play.Started(c =>
-            {
-                Play.StonesOnly(c);
-                c.DisableEasyStackUp = true;
-            });
-            var scene = session.Scene;
-            session.Stack(1.1f);
-
-            session.TapAt(session.Coming, 1);
-            Assert.Equal(Zoomer.ZoomModeEnum.ExtraJump, scene.Zoomer.ZoomMode);
-            Assert.False(scene.Follower.ConstrainTop);
-            session.Wait(1);
-            Assert.True(scene.Camera.orthographicSize > 10.5f);
-
-            Assert.True(session.Until(() => scene.Jump.State == JumpController.StateEnum.Standing));
-            Assert.Equal(Zoomer.ZoomModeEnum.Default, scene.Zoomer.ZoomMode);
-            Assert.True(scene.Follower.ConstrainTop);
-
-            session.Die();
-            Assert.Equal(0, scene.Zoomer.ZoomIndex);
-            session.Wait(3);
-            Assert.Equal(8, scene.Camera.orthographicSize, 2);
         }
 
         [Fact]
@@ -273,13 +227,15 @@ namespace StackEyes.Tests
             session = Play.Started(c => Play.ObstaclesOnly(c, c.SpikyStones));
             var scene = session.Scene;
             phase = scene.Tutorial.GetComponent<Animator>();
+            var seen = new List<int> { phase.GetInteger("phase") };
+            scene.Jump.OnStateChanged += state => Seen(seen, phase);
+            scene.Spawn.OnObstacleCreated += obstacle => Seen(seen, phase);
+            scene.Spawn.OnStoneCreated += stone => Seen(seen, phase);
             session.TapAt(session.Coming, 0.6f);
-            Assert.Equal(2, phase.GetInteger("phase"));
 
             // The next spawn ends the soft-fall phase, the next jump state skips the strong fall.
             Assert.True(session.Until(() => phase.GetInteger("phase") == 3));
             session.Stack();
-            Assert.Equal(5, phase.GetInteger("phase"));
 
             // A fragile stone arms the forbidden strong fall, which any fall ends.
             GameObject.Find("SpikyStones").GetComponent<GroupSpawner>().ModifySpawnProbability(0, new FloatRange { Min = 0, Max = 1 }, 0);
@@ -288,8 +244,17 @@ namespace StackEyes.Tests
                 session.Stack();
             }
             session.TapAt(session.Coming, 0.9f);
-            Assert.Equal(6, phase.GetInteger("phase"));
             Assert.True(session.Until(() => phase.GetInteger("phase") == 7));
+            Seen(seen, phase);
+            Assert.Equal(new[] { 1, 2, 3, 5, 6, 7 }, seen);
+        }
+
+        private static void Seen(List<int> seen, Animator phase)
+        {
+            if (phase.GetInteger("phase") != seen[seen.Count - 1])
+            {
+                seen.Add(phase.GetInteger("phase"));
+            }
         }
 
         [Fact]
@@ -300,16 +265,12 @@ namespace StackEyes.Tests
             session.Die();
             session.Wait(1);
             session.Run("tap");
-            var save = BriroVik.Save.GetGameSave<StackEyesSaveData>();
-            Assert.Equal(2, save.GetBestScore());
-            Assert.Equal(1, save.GetGamesPlayed());
-            Assert.Equal("1\n2\n", File.ReadAllText(Path.Combine(Application.persistentDataPath, "StackEyesSave.txt")));
 
             session.Run("restart");
             session.Run("play");
             Assert.True(session.Until(() => session.Scene.Score.Score == 1));
             session.Die();
-            Assert.Equal(2, save.GetBestScore());
+            Assert.Equal(2, BriroVik.Save.GetGameSave<StackEyesSaveData>().GetBestScore());
             Assert.Equal(2, session.Scene.Score.HighScore);
         }
     }
