@@ -19,9 +19,9 @@ public static class CFX_SpawnSystem
 
     /// <summary>
     /// A copy of the template that is not in use (inactive), made by Instantiate when every copy is
-    /// in use; it is activated when activate is true (and left inactive otherwise).
+    /// in use, set active as asked (every caller asks for true).
     /// </summary>
-    public static GameObject GetNextObject(GameObject template, bool activate = true)
+    public static GameObject GetNextObject(GameObject template, bool activate)
     {
         if (template == null)
         {

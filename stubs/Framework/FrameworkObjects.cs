@@ -50,7 +50,7 @@ namespace H.Common
 
                 gameplayInterface = root.AddComponent<GameplayInterfaceController>();
                 gameplayInterface.SetScoreText(text);
-                Object.DontDestroyOnLoad(root);
+                root.MarkedPersistent = true;
             }
             return gameplayInterface;
         }
@@ -71,7 +71,7 @@ namespace H.Common
 
                 windows = root.AddComponent<H.Framework.Windows.WindowPrefabs>();
                 windows.SetPauseWindow(pause);
-                Object.DontDestroyOnLoad(root);
+                root.MarkedPersistent = true;
             }
             return windows;
         }

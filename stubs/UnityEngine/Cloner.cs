@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine's Instantiate (UnityEngine.Object.Instantiate) and its
 // serialization rules. Not the real engine: the copy is made field by field with reflection.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -9,15 +8,12 @@ using System.Runtime.CompilerServices;
 namespace UnityEngine
 {
     /// <summary>
-    /// Copies objects the way Instantiate does: the whole hierarchy with new components of the same
-    /// types, the serialized fields copied (arrays, lists and [Serializable] classes deep-copied),
-    /// references into the copied hierarchy pointed at the copy's own parts.
+    /// Copies a template GameObject the way Instantiate does: the whole hierarchy with new
+    /// components of the same types, the serialized fields copied (arrays and [Serializable]
+    /// classes deep-copied), references into the copied hierarchy pointed at the copy's own parts.
     /// </summary>
     internal static class Cloner
     {
-        /// <summary>Unity stops serializing nested [Serializable] classes after this many levels.</summary>
-        private const int MaxDepth = 10;
-
         private const BindingFlags FieldFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         /// <summary>Pairs each original object of the copied hierarchy with its copy.</summary>
@@ -41,54 +37,37 @@ namespace UnityEngine
             }
         }
 
-        internal static Object Instantiate(Object original)
+        internal static GameObject Instantiate(Object original)
         {
             if (original is null)
             {
-                throw new ArgumentException("The Object you want to instantiate is null.");
+                throw new ArgumentNullException(nameof(original), "Instantiate was given no template to copy.");
             }
-            if (original.IsDestroyed)
+            if (!(original is GameObject template))
             {
-                throw new InvalidOperationException("The Object you want to instantiate has been destroyed.");
+                throw new NotSupportedException("Instantiate copies GameObjects here, not a " + original.GetType().Name + ".");
+            }
+            if (template.IsDestroyed)
+            {
+                throw new InvalidOperationException("The template '" + template.name + "' is destroyed and cannot be copied.");
             }
 
-            switch (original)
-            {
-                case GameObject go:
-                    return CloneHierarchy(go, out _);
-                case Component component:
-                    CloneHierarchy(component.gameObject, out Map map);
-                    return map.Remap(component);
-                case ScriptableObject data:
-                    return CloneScriptableObject(data);
-                default:
-                    throw new NotSupportedException("Instantiate does not copy " + original.GetType().Name + ".");
-            }
-        }
-
-        private static GameObject CloneHierarchy(GameObject original, out Map map)
-        {
-            map = new Map();
+            var map = new Map();
             var pairs = new List<(Component, Component)>();
-            GameObject root = CreateObjects(original, null, map, pairs, true);
+            GameObject root = CreateObjects(template, null, map, pairs, true);
 
             foreach (var (source, copy) in pairs)
             {
-                copy.CopyEngineState(source, map);
+                copy.CopyEngineState(source);
                 if (copy is MonoBehaviour)
                 {
-                    CopySerializedFields(source, copy, copy.GetType(), typeof(MonoBehaviour), map, 0);
+                    CopySerializedFields(source, copy, copy.GetType(), typeof(MonoBehaviour), map);
                 }
             }
 
-            // The copy is a root placed where the original is in the world.
-            root.transform.localPosition = original.transform.position;
-            root.transform.rotation = original.transform.rotation;
-
-            if (!LifeCycle.Loading)
-            {
-                LifeCycle.RefreshHierarchy(root);
-            }
+            // The copy is a root placed where the template is in the world.
+            root.transform.localPosition = template.transform.position;
+            LifeCycle.RefreshHierarchy(root);
             return root;
         }
 
@@ -100,10 +79,6 @@ namespace UnityEngine
             if (!isRoot)
             {
                 copy.MarkedTemplate = original.MarkedTemplate;
-            }
-            if (original.transform.GetType() != typeof(Transform))
-            {
-                copy.ReplaceTransform(original.transform.GetType());
             }
             map.Add(original, copy);
             map.Add(original.transform, copy.transform);
@@ -132,18 +107,8 @@ namespace UnityEngine
             return copy;
         }
 
-        private static ScriptableObject CloneScriptableObject(ScriptableObject original)
-        {
-            var copy = (ScriptableObject)Activator.CreateInstance(original.GetType(), true);
-            copy.name = original.name + "(Clone)";
-            CopySerializedFields(original, copy, original.GetType(), typeof(ScriptableObject), new Map(), 0);
-            Messages.Send(copy, "Awake");
-            Messages.Send(copy, "OnEnable");
-            return copy;
-        }
-
         /// <summary>Copies the serialized fields declared from type up to (not including) stopAt.</summary>
-        private static void CopySerializedFields(object source, object target, Type type, Type stopAt, Map map, int depth)
+        private static void CopySerializedFields(object source, object target, Type type, Type stopAt, Map map)
         {
             for (Type t = type; t != null && t != stopAt && t != typeof(object); t = t.BaseType)
             {
@@ -153,7 +118,7 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    object copied = CopyValue(field.GetValue(source), map, depth);
+                    object copied = CopyValue(field.GetValue(source), map);
                     field.SetValue(target, copied);
                 }
             }
@@ -161,7 +126,7 @@ namespace UnityEngine
 
         /// <summary>
         /// Serialized: public fields without [NonSerialized], and [SerializeField] private or
-        /// protected fields, of a type the engine serializes; never static, readonly or const.
+        /// protected fields, of a type copied here; never static, readonly or const.
         /// </summary>
         private static bool IsSerialized(FieldInfo field)
         {
@@ -190,23 +155,20 @@ namespace UnityEngine
             {
                 return allowCollections && t.GetArrayRank() == 1 && IsSerializableType(t.GetElementType(), false);
             }
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
-            {
-                return allowCollections && IsSerializableType(t.GetGenericArguments()[0], false);
-            }
             if (t.IsValueType)
             {
                 return t.Assembly == typeof(Object).Assembly || t.IsDefined(typeof(SerializableAttribute), false);
             }
-            if (t.IsInterface || t.IsAbstract || typeof(Delegate).IsAssignableFrom(t) || t == typeof(object))
+            // No template holds a List<> or other generic field, so none is copied.
+            if (t.IsInterface || t.IsAbstract || t.IsGenericType || typeof(Delegate).IsAssignableFrom(t) || t == typeof(object))
             {
                 return false;
             }
             return t.IsDefined(typeof(SerializableAttribute), false);
         }
 
-        /// <summary>The value as the copy holds it: deep for collections and serializable data, remapped for objects.</summary>
-        private static object CopyValue(object value, Map map, int depth)
+        /// <summary>The value as the copy holds it: deep for arrays and serializable data, remapped for objects.</summary>
+        private static object CopyValue(object value, Map map)
         {
             if (value is null)
             {
@@ -228,16 +190,7 @@ namespace UnityEngine
                 Array copy = Array.CreateInstance(t.GetElementType(), source.Length);
                 for (int i = 0; i < source.Length; i++)
                 {
-                    copy.SetValue(CopyValue(source.GetValue(i), map, depth), i);
-                }
-                return copy;
-            }
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
-            {
-                var copy = (IList)Activator.CreateInstance(t);
-                foreach (object item in (IList)value)
-                {
-                    copy.Add(CopyValue(item, map, depth));
+                    copy.SetValue(CopyValue(source.GetValue(i), map), i);
                 }
                 return copy;
             }
@@ -246,13 +199,9 @@ namespace UnityEngine
                 // The engine's own structs (vectors, colours, rects) hold no references.
                 return value;
             }
-            if (depth >= MaxDepth)
-            {
-                return null;
-            }
 
             object data = t.IsValueType ? Activator.CreateInstance(t) : NewInstance(t);
-            CopySerializedFields(value, data, t, typeof(object), map, depth + 1);
+            CopySerializedFields(value, data, t, typeof(object), map);
             return data;
         }
 

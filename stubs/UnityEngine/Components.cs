@@ -57,12 +57,6 @@ namespace UnityEngine
         {
             isPlaying = false;
         }
-
-        internal override void CopyEngineState(Component original, Cloner.Map map)
-        {
-            base.CopyEngineState(original, map);
-            volume = ((AudioSource)original).volume;
-        }
     }
 
     /// <summary>The engine's terrain tree component (a marker the game's Tree script looks for).</summary>

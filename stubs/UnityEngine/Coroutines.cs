@@ -18,8 +18,6 @@ namespace UnityEngine
         internal long ResumeFrame;
         /// <summary>The scaled time it waits for (WaitForSeconds), or negative.</summary>
         internal double ResumeTime = -1.0;
-        /// <summary>Another coroutine it waits for, or null.</summary>
-        internal Coroutine WaitFor;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -42,8 +40,7 @@ namespace UnityEngine
     /// <summary>
     /// Runs the coroutines: each one advances at once when started, then once per frame after
     /// Update when what it yielded is over (null: the next frame; WaitForSeconds: that much scaled
-    /// time; an IEnumerator: runs nested to its end, then the outer one goes on; a Coroutine: until
-    /// that one ends).
+    /// time; an IEnumerator: runs nested to its end, then the outer one goes on).
     /// </summary>
     internal static class CoroutineScheduler
     {
@@ -96,22 +93,13 @@ namespace UnityEngine
             {
                 return false;
             }
-            if (coroutine.ResumeTime >= 0.0 && Time.ScaledTime + 1e-6 < coroutine.ResumeTime)
-            {
-                return false;
-            }
-            if (coroutine.WaitFor != null && !coroutine.WaitFor.Finished)
-            {
-                return false;
-            }
-            return true;
+            return coroutine.ResumeTime < 0.0 || Time.ScaledTime + 1e-6 >= coroutine.ResumeTime;
         }
 
         /// <summary>Runs the coroutine until it yields something to wait for, or ends.</summary>
         private static void Advance(Coroutine coroutine)
         {
             coroutine.ResumeTime = -1.0;
-            coroutine.WaitFor = null;
 
             while (!coroutine.Finished && coroutine.Routines.Count > 0)
             {
@@ -149,10 +137,6 @@ namespace UnityEngine
                 if (yielded is WaitForSeconds wait)
                 {
                     coroutine.ResumeTime = Time.ScaledTime + wait.Seconds;
-                }
-                else if (yielded is Coroutine other)
-                {
-                    coroutine.WaitFor = other;
                 }
                 return;
             }

@@ -19,9 +19,6 @@ namespace UnityEngine.EventSystems
     /// <summary>Data of a pointer (touch or mouse) event.</summary>
     public class PointerEventData
     {
-        public PointerEventData()
-        {
-        }
     }
 
     /// <summary>Receives pointer-down events.</summary>

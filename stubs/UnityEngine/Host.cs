@@ -40,12 +40,12 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Loads a scene: destroys every live object not kept by DontDestroyOnLoad (OnDisable, then
+        /// Loads a scene: destroys every live object not kept across loads (OnDisable, then
         /// OnDestroy), runs build (during which nothing new wakes), then wakes the new objects in
         /// creation order: Awake then OnEnable for each component of each active object. Start
         /// comes before their first Update.
         /// </summary>
-        public static void LoadScene(Action build)
+        internal static void LoadScene(Action build)
         {
             if (build is null)
             {

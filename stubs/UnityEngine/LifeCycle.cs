@@ -162,75 +162,11 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Destroys an object: OnDisable, then OnDestroy, then it is detached and equals null.</summary>
-        internal static void Destroy(Object obj)
-        {
-            if (obj is null || obj.IsDestroyed)
-            {
-                return;
-            }
-            switch (obj)
-            {
-                case GameObject go:
-                    DestroyObjects(new List<GameObject> { go });
-                    break;
-                case Transform transform:
-                    Debug.Log("Destroying the transform component is not allowed: destroy its GameObject ('" + transform.name + "').");
-                    break;
-                case Component component:
-                    DestroyComponent(component);
-                    break;
-                case ScriptableObject data:
-                    Messages.Send(data, "OnDisable");
-                    Messages.Send(data, "OnDestroy");
-                    data.IsDestroyed = true;
-                    break;
-                case RenderTexture texture:
-                    texture.Release();
-                    texture.IsDestroyed = true;
-                    break;
-                case Texture2D texture:
-                    texture.Release();
-                    texture.IsDestroyed = true;
-                    break;
-                default:
-                    obj.IsDestroyed = true;
-                    break;
-            }
-        }
-
-        private static void DestroyComponent(Component component)
-        {
-            if (component is Behaviour behaviour && behaviour.LiveEnabled)
-            {
-                behaviour.LiveEnabled = false;
-                if (behaviour is MonoBehaviour script)
-                {
-                    Messages.Send(script, "OnDisable");
-                }
-                else
-                {
-                    behaviour.OnEngineDisable();
-                }
-            }
-            if (component is MonoBehaviour owner)
-            {
-                CoroutineScheduler.StopAll(owner);
-                if (owner.Awoken)
-                {
-                    Messages.Send(owner, "OnDestroy");
-                }
-            }
-            component.gameObject.Components.Remove(component);
-            component.IsDestroyed = true;
-            Unregister(component);
-        }
-
         /// <summary>
         /// Destroys the given roots with their descendants: first OnDisable on all of them, then
         /// OnDestroy on all of them, then they are detached and marked destroyed.
         /// </summary>
-        internal static void DestroyObjects(List<GameObject> roots)
+        private static void DestroyObjects(List<GameObject> roots)
         {
             var all = new List<GameObject>();
             foreach (GameObject root in roots)
@@ -352,30 +288,6 @@ namespace UnityEngine
             Bodies.Clear();
             Trails.Clear();
             Loading = false;
-        }
-
-        /// <summary>The first component (or GameObject) of the type on a live scene object, in creation order.</summary>
-        internal static Object FindObjectOfType(Type type)
-        {
-            foreach (GameObject go in Objects)
-            {
-                if (!IsLive(go))
-                {
-                    continue;
-                }
-                if (type.IsInstanceOfType(go))
-                {
-                    return go;
-                }
-                foreach (Component c in go.Components)
-                {
-                    if (type.IsInstanceOfType(c) && !c.IsDestroyed)
-                    {
-                        return c;
-                    }
-                }
-            }
-            return null;
         }
     }
 

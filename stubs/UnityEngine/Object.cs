@@ -25,54 +25,47 @@ namespace UnityEngine
         public virtual string name
         {
             get { return objectName; }
-            set { objectName = value; }
+            internal set { objectName = value; }
         }
 
-        /// <summary>Copies the object (a GameObject with its whole hierarchy, or a component's object).</summary>
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Instantiate(original);
-        }
-
-        /// <summary>Copies the object and returns the copy as the same type.</summary>
+        /// <summary>Copies a template GameObject with its whole hierarchy; the copy comes back as the template's type.</summary>
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Cloner.Instantiate(original);
+            return (T)(Object)Cloner.Instantiate(original);
         }
 
         /// <summary>
-        /// Destroys the object at once: OnDisable and OnDestroy run, and it compares equal to null
-        /// afterwards. A GameObject takes its children with it.
+        /// Destroys a RenderTexture, the only object the scripts destroy: its pixels are freed and
+        /// it compares equal to null afterwards.
         /// </summary>
         public static void Destroy(Object obj)
         {
-            LifeCycle.Destroy(obj);
+            if (!(obj is RenderTexture texture))
+            {
+                throw new NotSupportedException("Destroy frees RenderTextures here, not " + (obj is null ? "null" : "a " + obj.GetType().Name) + ".");
+            }
+            texture.Release();
+            texture.IsDestroyed = true;
         }
 
         /// <summary>The first live component of type T on an active scene object (templates are not searched).</summary>
-        public static T FindObjectOfType<T>() where T : Object
+        public static T FindObjectOfType<T>() where T : Component
         {
-            return (T)LifeCycle.FindObjectOfType(typeof(T));
-        }
-
-        /// <summary>Keeps the root GameObject of the target alive across Host.LoadScene.</summary>
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject go = target as GameObject;
-            if (go is null && target is Component component)
+            foreach (GameObject go in LifeCycle.Objects)
             {
-                go = component.gameObject;
+                if (!LifeCycle.IsLive(go))
+                {
+                    continue;
+                }
+                foreach (Component c in go.Components)
+                {
+                    if (c is T match && !c.IsDestroyed)
+                    {
+                        return match;
+                    }
+                }
             }
-            if (go is null || go.IsDestroyed)
-            {
-                return;
-            }
-            Transform root = go.transform;
-            while (!(root.parent is null))
-            {
-                root = root.parent;
-            }
-            root.gameObject.MarkedPersistent = true;
+            return null;
         }
 
         private static bool IsNullOrDestroyed(Object o)
@@ -109,11 +102,6 @@ namespace UnityEngine
         {
             return InstanceId;
         }
-
-        public override string ToString()
-        {
-            return string.Format("{0} ({1})", name, GetType().FullName);
-        }
     }
 
     /// <summary>
@@ -126,7 +114,7 @@ namespace UnityEngine
         /// <summary>Set by Host.MarkTemplate on the root of a template (prefab) hierarchy.</summary>
         internal bool MarkedTemplate;
 
-        /// <summary>Set by DontDestroyOnLoad on a root object.</summary>
+        /// <summary>Set on a root object that Host.LoadScene keeps (the framework's own objects).</summary>
         internal bool MarkedPersistent;
 
         private bool active = true;
@@ -139,7 +127,6 @@ namespace UnityEngine
             transform = t;
             Components.Add(t);
             LifeCycle.Register(this);
-            LifeCycle.Register(t);
         }
 
         public Transform transform { get; private set; }
@@ -212,33 +199,23 @@ namespace UnityEngine
             active = value;
         }
 
-        public T AddComponent<T>() where T : Component
-        {
-            return (T)AddComponent(typeof(T));
-        }
-
         /// <summary>
         /// Adds a component of the type. On a live active object it wakes at once (Awake, then
-        /// OnEnable); while a scene is loading it waits for the load's wake. Adding a Transform type
-        /// (RectTransform) replaces the object's transform.
+        /// OnEnable); while a scene is loading it waits for the load's wake. Adding a RectTransform
+        /// replaces the object's transform.
         /// </summary>
-        public Component AddComponent(Type componentType)
+        public T AddComponent<T>() where T : Component
         {
-            if (componentType is null || !typeof(Component).IsAssignableFrom(componentType) || componentType.IsAbstract)
-            {
-                throw new ArgumentException("AddComponent needs a concrete Component type, not " + componentType);
-            }
             if (IsDestroyed)
             {
-                throw new InvalidOperationException("AddComponent on destroyed GameObject '" + name + "'.");
+                throw new InvalidOperationException("AddComponent on the destroyed GameObject '" + name + "'.");
             }
-
-            if (typeof(Transform).IsAssignableFrom(componentType))
+            if (typeof(T) == typeof(RectTransform))
             {
-                return ReplaceTransform(componentType);
+                return (T)(Component)ReplaceTransform();
             }
 
-            Component component = (Component)Activator.CreateInstance(componentType, true);
+            T component = (T)Activator.CreateInstance(typeof(T), true);
             AttachWithoutWaking(component);
             LifeCycle.RefreshComponent(component);
             return component;
@@ -252,23 +229,28 @@ namespace UnityEngine
             LifeCycle.Register(component);
         }
 
-        /// <summary>Swaps the Transform for a Transform subtype, keeping parent, children and local values.</summary>
-        internal Transform ReplaceTransform(Type transformType)
+        /// <summary>
+        /// Swaps the Transform for a RectTransform. Only the framework's new UI objects get one, so
+        /// the old transform may have no parent and no children yet.
+        /// </summary>
+        private RectTransform ReplaceTransform()
         {
-            if (transformType.IsInstanceOfType(transform))
+            if (transform is RectTransform rect)
             {
-                return transform;
+                return rect;
             }
             Transform old = transform;
-            Transform replacement = (Transform)Activator.CreateInstance(transformType, true);
+            if (!(old.parent is null) || old.Children.Count > 0)
+            {
+                throw new InvalidOperationException("A RectTransform is added here only to a GameObject without parent or children.");
+            }
+            var replacement = new RectTransform();
             replacement.gameObject = this;
-            replacement.TakeOver(old);
+            replacement.localPosition = old.localPosition;
+            replacement.localScale = old.localScale;
             Components[Components.IndexOf(old)] = replacement;
             transform = replacement;
             old.IsDestroyed = true;
-            LifeCycle.Unregister(old);
-            LifeCycle.Register(replacement);
-            replacement.Awoken = old.Awoken;
             return replacement;
         }
 
@@ -337,18 +319,7 @@ namespace UnityEngine
         /// <summary>The name of the component's GameObject.</summary>
         public override string name
         {
-            get { return gameObject is null ? base.name : gameObject.name; }
-            set
-            {
-                if (gameObject is null)
-                {
-                    base.name = value;
-                }
-                else
-                {
-                    gameObject.name = value;
-                }
-            }
+            get { return gameObject.name; }
         }
 
         public T GetComponent<T>()
@@ -361,11 +332,8 @@ namespace UnityEngine
             return gameObject.GetComponentsInChildren<T>();
         }
 
-        /// <summary>
-        /// Copies the engine's own state of this component from the original when a hierarchy is
-        /// instantiated; references go through the clone map.
-        /// </summary>
-        internal virtual void CopyEngineState(Component original, Cloner.Map map)
+        /// <summary>Copies the engine's own state of this component from the original when a template is instantiated.</summary>
+        internal virtual void CopyEngineState(Component original)
         {
         }
     }
@@ -403,7 +371,7 @@ namespace UnityEngine
         {
         }
 
-        internal override void CopyEngineState(Component original, Cloner.Map map)
+        internal override void CopyEngineState(Component original)
         {
             enabledFlag = ((Behaviour)original).enabledFlag;
         }
@@ -420,7 +388,7 @@ namespace UnityEngine
 
         /// <summary>
         /// Starts a coroutine: it runs at once up to its first yield, then the loop resumes it. An
-        /// inactive object cannot start one (null is returned, as in Unity, with a log line).
+        /// object that is not live cannot start one: a line says so and null is returned.
         /// </summary>
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -430,7 +398,7 @@ namespace UnityEngine
             }
             if (IsDestroyed || !gameObject.activeInHierarchy || gameObject.IsTemplate)
             {
-                Debug.Log(string.Format("Coroutine couldn't be started because the game object '{0}' is inactive!", name));
+                Debug.LogFormat("No coroutine started on '{0}': the object is not active in the scene.", name);
                 return null;
             }
             return CoroutineScheduler.Start(this, routine);
@@ -447,7 +415,7 @@ namespace UnityEngine
     public class ScriptableObject : Object
     {
         /// <summary>Makes an instance and calls its Awake and OnEnable if it declares them.</summary>
-        public static T CreateInstance<T>() where T : ScriptableObject
+        internal static T CreateInstance<T>() where T : ScriptableObject
         {
             T instance = (T)Activator.CreateInstance(typeof(T), true);
             Messages.Send(instance, "Awake");

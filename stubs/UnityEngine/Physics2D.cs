@@ -9,9 +9,9 @@ namespace UnityEngine
     /// <summary>How a body moves: by forces (Dynamic), by its velocity only (Kinematic), or not at all (Static).</summary>
     public enum RigidbodyType2D
     {
-        Dynamic = 0,
-        Kinematic = 1,
-        Static = 2,
+        Dynamic,
+        Kinematic,
+        Static,
     }
 
     /// <summary>Axes a body may not move (or turn) along.</summary>
@@ -36,7 +36,7 @@ namespace UnityEngine
         public Vector2 position
         {
             get { return transform.position; }
-            set
+            internal set
             {
                 Vector3 current = transform.position;
                 transform.position = new Vector3(value.x, value.y, current.z);
@@ -75,7 +75,7 @@ namespace UnityEngine
             return IsDynamic && (constraints & flag) == 0;
         }
 
-        internal override void CopyEngineState(Component original, Cloner.Map map)
+        internal override void CopyEngineState(Component original)
         {
             var source = (Rigidbody2D)original;
             bodyTypeValue = source.bodyTypeValue;
@@ -90,7 +90,7 @@ namespace UnityEngine
         public bool isTrigger { get; set; }
 
         /// <summary>The Rigidbody2D on this object or the nearest parent, or null.</summary>
-        public Rigidbody2D attachedRigidbody
+        internal Rigidbody2D AttachedRigidbody
         {
             get
             {
@@ -129,9 +129,9 @@ namespace UnityEngine
             Physics2D.ForgetContacts(this);
         }
 
-        internal override void CopyEngineState(Component original, Cloner.Map map)
+        internal override void CopyEngineState(Component original)
         {
-            base.CopyEngineState(original, map);
+            base.CopyEngineState(original);
             var source = (Collider2D)original;
             isTrigger = source.isTrigger;
         }
@@ -140,16 +140,16 @@ namespace UnityEngine
     /// <summary>A box collider of the given size.</summary>
     public sealed class BoxCollider2D : Collider2D
     {
-        public Vector2 size { get; set; } = new Vector2(1f, 1f);
+        public Vector2 size { get; set; }
 
         internal override Vector2 LocalSize(Vector3 scale)
         {
             return new Vector2(size.x * Math.Abs(scale.x), size.y * Math.Abs(scale.y));
         }
 
-        internal override void CopyEngineState(Component original, Cloner.Map map)
+        internal override void CopyEngineState(Component original)
         {
-            base.CopyEngineState(original, map);
+            base.CopyEngineState(original);
             size = ((BoxCollider2D)original).size;
         }
     }
@@ -157,7 +157,7 @@ namespace UnityEngine
     /// <summary>A circle collider; the physics treats it as a box of side 2 × radius × scale.</summary>
     public sealed class CircleCollider2D : Collider2D
     {
-        public float radius { get; set; } = 0.5f;
+        public float radius { get; set; }
 
         internal override Vector2 LocalSize(Vector3 scale)
         {
@@ -165,9 +165,9 @@ namespace UnityEngine
             return new Vector2(side, side);
         }
 
-        internal override void CopyEngineState(Component original, Cloner.Map map)
+        internal override void CopyEngineState(Component original)
         {
-            base.CopyEngineState(original, map);
+            base.CopyEngineState(original);
             radius = ((CircleCollider2D)original).radius;
         }
     }
@@ -298,7 +298,7 @@ namespace UnityEngine
             return new Shape
             {
                 Collider = collider,
-                Body = collider.attachedRigidbody,
+                Body = collider.AttachedRigidbody,
                 MinX = min.x,
                 MinY = min.y,
                 MaxX = max.x,

@@ -12,12 +12,22 @@ namespace UnityEngine
     /// <summary>An orthographic camera; Render fills its target texture with the background colour.</summary>
     public sealed class Camera : Behaviour
     {
-        public float orthographicSize { get; set; } = 5f;
+        /// <summary>The host's screen: a portrait phone, 9 wide by 16 high.</summary>
+        private const float ScreenAspect = 9f / 16f;
 
-        /// <summary>Width over height of the view (default 9/16, a portrait phone).</summary>
-        public float aspect { get; } = 9f / 16f;
+        public float orthographicSize { get; set; }
 
-        public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0.02f);
+        /// <summary>Width over height of the view: the target texture's when there is one, else the screen's.</summary>
+        public float aspect
+        {
+            get
+            {
+                RenderTexture target = targetTexture;
+                return target == null ? ScreenAspect : (float)target.width / target.height;
+            }
+        }
+
+        public Color backgroundColor { get; set; }
 
         /// <summary>The texture Render draws into; null draws nowhere.</summary>
         public RenderTexture targetTexture { get; set; }
@@ -34,15 +44,6 @@ namespace UnityEngine
             {
                 canvas.Clear(Pixels.ToSkColor(backgroundColor));
             }
-        }
-
-        internal override void CopyEngineState(Component original, Cloner.Map map)
-        {
-            base.CopyEngineState(original, map);
-            var source = (Camera)original;
-            orthographicSize = source.orthographicSize;
-            backgroundColor = source.backgroundColor;
-            targetTexture = source.targetTexture;
         }
     }
 
@@ -64,8 +65,8 @@ namespace UnityEngine
         /// <summary>The texture ReadPixels reads from (null: none).</summary>
         public static RenderTexture active { get; set; }
 
-        public int width { get; }
-        public int height { get; }
+        internal int width { get; }
+        internal int height { get; }
 
         /// <summary>The pixels, made on first use (top row first, as Skia keeps them).</summary>
         internal SKBitmap Pixels
@@ -91,14 +92,14 @@ namespace UnityEngine
     /// <summary>Pixel formats of Texture2D.</summary>
     public enum TextureFormat
     {
-        RGB24 = 3,
+        RGB24,
     }
 
     /// <summary>A texture in memory: ReadPixels copies from the active RenderTexture, EncodeToPNG writes a PNG.</summary>
     public sealed class Texture2D : Object
     {
         private readonly int height;
-        private SKBitmap pixels;
+        private readonly SKBitmap pixels;
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
@@ -123,12 +124,11 @@ namespace UnityEngine
             {
                 throw new InvalidOperationException("ReadPixels needs RenderTexture.active (there is no screen to read).");
             }
-            SKBitmap target = Alive();
             int w = (int)source.width;
             int h = (int)source.height;
             var sourceRect = SKRect.Create(source.x, from.height - source.y - h, w, h);
             var destRect = SKRect.Create(destX, height - destY - h, w, h);
-            using (var canvas = new SKCanvas(target))
+            using (var canvas = new SKCanvas(pixels))
             using (var paint = new SKPaint { BlendMode = SKBlendMode.Src })
             using (var image = SKImage.FromBitmap(from.Pixels))
             {
@@ -139,26 +139,11 @@ namespace UnityEngine
         /// <summary>The texture as PNG file bytes.</summary>
         public byte[] EncodeToPNG()
         {
-            using (SKImage image = SKImage.FromBitmap(Alive()))
+            using (SKImage image = SKImage.FromBitmap(pixels))
             using (SKData data = image.Encode(SKEncodedImageFormat.Png, 100))
             {
                 return data.ToArray();
             }
-        }
-
-        private SKBitmap Alive()
-        {
-            if (pixels is null)
-            {
-                throw new InvalidOperationException("The Texture2D has been destroyed.");
-            }
-            return pixels;
-        }
-
-        internal void Release()
-        {
-            pixels?.Dispose();
-            pixels = null;
         }
     }
 
@@ -179,20 +164,20 @@ namespace UnityEngine
     /// <summary>How a Canvas is placed: over the screen, or in front of a camera.</summary>
     public enum RenderMode
     {
-        ScreenSpaceOverlay = 0,
-        ScreenSpaceCamera = 1,
+        ScreenSpaceOverlay,
+        ScreenSpaceCamera,
     }
 
-    /// <summary>The root of a UI: its render mode and camera settings.</summary>
+    /// <summary>The root of a UI: its render mode and camera settings, as the scripts set them.</summary>
     public sealed class Canvas : Behaviour
     {
-        public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
+        public RenderMode renderMode { get; set; }
 
         public Camera worldCamera { get; set; }
 
-        public float planeDistance { get; set; } = 100f;
+        public float planeDistance { get; set; }
 
-        public string sortingLayerName { get; set; } = "Default";
+        public string sortingLayerName { get; set; }
 
         /// <summary>
         /// Brings every canvas up to date. This renderer keeps no pending layout or geometry (values
@@ -201,36 +186,23 @@ namespace UnityEngine
         public static void ForceUpdateCanvases()
         {
         }
-
-        internal override void CopyEngineState(Component original, Cloner.Map map)
-        {
-            base.CopyEngineState(original, map);
-            var source = (Canvas)original;
-            renderMode = source.renderMode;
-            worldCamera = map.Remap(source.worldCamera);
-            planeDistance = source.planeDistance;
-            sortingLayerName = source.sortingLayerName;
-        }
     }
 
-    /// <summary>An image placeholder: it only has a name.</summary>
+    /// <summary>An image placeholder.</summary>
     public sealed class Sprite : Object
     {
-        public Sprite()
-        {
-        }
     }
 
-    /// <summary>Shows a sprite tinted by a colour (white by default), optionally mirrored on x.</summary>
+    /// <summary>Shows a sprite tinted by a colour, optionally mirrored on x.</summary>
     public sealed class SpriteRenderer : Component
     {
         public Sprite sprite { get; set; }
 
-        public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
+        public Color color { get; set; }
 
         public bool flipX { get; set; }
 
-        internal override void CopyEngineState(Component original, Cloner.Map map)
+        internal override void CopyEngineState(Component original)
         {
             var source = (SpriteRenderer)original;
             sprite = source.sprite;
@@ -244,7 +216,7 @@ namespace UnityEngine
     {
         public string text { get; set; } = "";
 
-        internal override void CopyEngineState(Component original, Cloner.Map map)
+        internal override void CopyEngineState(Component original)
         {
             text = ((TextMesh)original).text;
         }
@@ -261,9 +233,9 @@ namespace UnityEngine
 
         private readonly List<Vector3> points = new List<Vector3>();
 
-        public float startWidth { get; set; } = 1f;
+        public float startWidth { get; set; }
 
-        public float endWidth { get; set; } = 1f;
+        public float endWidth { get; set; }
 
         /// <summary>The number of points the trail holds.</summary>
         public int positionCount
@@ -292,7 +264,7 @@ namespace UnityEngine
             }
         }
 
-        internal override void CopyEngineState(Component original, Cloner.Map map)
+        internal override void CopyEngineState(Component original)
         {
             var source = (TrailRenderer)original;
             startWidth = source.startWidth;
@@ -316,12 +288,6 @@ namespace UnityEngine.UI
     public sealed class Text : Behaviour
     {
         public string text { get; set; } = "";
-
-        internal override void CopyEngineState(Component original, Cloner.Map map)
-        {
-            base.CopyEngineState(original, map);
-            text = ((Text)original).text;
-        }
     }
 
     /// <summary>UI layout.</summary>

@@ -152,7 +152,7 @@ namespace UnityEngine
     /// <summary>Key codes (only the keys the scripts read).</summary>
     public enum KeyCode
     {
-        K = 107,
+        K,
     }
 
     /// <summary>Keyboard state, fed by Host.PressKey: a pressed key is down during the next frame only.</summary>
@@ -195,11 +195,6 @@ namespace UnityEngine
     /// <summary>Logging to the console (standard output).</summary>
     public static class Debug
     {
-        public static void Log(object message)
-        {
-            Console.Out.WriteLine(message);
-        }
-
         public static void LogFormat(string format, params object[] args)
         {
             Console.Out.WriteLine(string.Format(format, args));

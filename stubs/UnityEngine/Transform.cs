@@ -5,14 +5,13 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     /// <summary>
-    /// Position, rotation and scale of a GameObject, relative to its parent. World position is the
-    /// parent's world position plus the parent's rotation applied to the parent's scale times the
-    /// local position.
+    /// Position and scale of a GameObject, relative to its parent. World position is the parent's
+    /// world position plus the parent's scale times the local position. The only rotation the
+    /// scripts write is the identity, so nothing turns.
     /// </summary>
     public class Transform : Component
     {
         private Vector3 localPositionValue = Vector3.zero;
-        private Quaternion localRotationValue = Quaternion.identity;
         private Vector3 localScaleValue = Vector3.one;
         private Transform parentValue;
 
@@ -24,8 +23,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The parent transform. Setting it keeps the world position, rotation and scale, as Unity's
-        /// parent setter does.
+        /// The parent transform. Setting it keeps the world position and scale, as Unity's parent
+        /// setter does.
         /// </summary>
         public Transform parent
         {
@@ -45,12 +44,10 @@ namespace UnityEngine
                 }
 
                 Vector3 worldPosition = position;
-                Quaternion worldRotation = rotation;
                 Vector3 worldScale = LossyScale;
 
                 SetParentWithoutKeepingWorld(value);
 
-                rotation = worldRotation;
                 Vector3 parentScale = parentValue is null ? Vector3.one : parentValue.LossyScale;
                 localScaleValue = new Vector3(
                     SafeDivide(worldScale.x, parentScale.x),
@@ -95,7 +92,7 @@ namespace UnityEngine
                 {
                     return localPositionValue;
                 }
-                return parentValue.position + parentValue.rotation * Vector3.Scale(parentValue.LossyScale, localPositionValue);
+                return parentValue.position + Vector3.Scale(parentValue.LossyScale, localPositionValue);
             }
             set
             {
@@ -104,7 +101,7 @@ namespace UnityEngine
                     localPositionValue = value;
                     return;
                 }
-                Vector3 local = Quaternion.Inverse(parentValue.rotation) * (value - parentValue.position);
+                Vector3 local = value - parentValue.position;
                 Vector3 scale = parentValue.LossyScale;
                 localPositionValue = new Vector3(
                     SafeDivide(local.x, scale.x),
@@ -113,17 +110,11 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Rotation in world space.</summary>
+        /// <summary>Rotation in world space: always the identity (see Quaternion), so setting it keeps nothing.</summary>
         public Quaternion rotation
         {
-            get
-            {
-                return parentValue is null ? localRotationValue : Quaternion.Multiply(parentValue.rotation, localRotationValue);
-            }
-            set
-            {
-                localRotationValue = parentValue is null ? value : Quaternion.Multiply(Quaternion.Inverse(parentValue.rotation), value);
-            }
+            get { return Quaternion.identity; }
+            set { }
         }
 
         /// <summary>Scale relative to the parent.</summary>
@@ -133,7 +124,7 @@ namespace UnityEngine
             set { localScaleValue = value; }
         }
 
-        /// <summary>Scale in world space (rotation of the parents ignored).</summary>
+        /// <summary>Scale in world space.</summary>
         internal Vector3 LossyScale
         {
             get
@@ -142,32 +133,10 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Takes the place of another transform of the same object (AddComponent of a RectTransform).</summary>
-        internal void TakeOver(Transform old)
-        {
-            localPositionValue = old.localPositionValue;
-            localRotationValue = old.localRotationValue;
-            localScaleValue = old.localScaleValue;
-            parentValue = old.parentValue;
-            if (!(parentValue is null))
-            {
-                int index = parentValue.Children.IndexOf(old);
-                parentValue.Children[index] = this;
-            }
-            foreach (Transform child in old.Children)
-            {
-                child.parentValue = this;
-                Children.Add(child);
-            }
-            old.Children.Clear();
-            old.parentValue = null;
-        }
-
-        internal override void CopyEngineState(Component original, Cloner.Map map)
+        internal override void CopyEngineState(Component original)
         {
             var source = (Transform)original;
             localPositionValue = source.localPositionValue;
-            localRotationValue = source.localRotationValue;
             localScaleValue = source.localScaleValue;
         }
 
@@ -186,14 +155,5 @@ namespace UnityEngine
 
         /// <summary>The size of the rectangle (relative to its anchors; here simply its size).</summary>
         public Vector2 sizeDelta { get; set; }
-
-        internal override void CopyEngineState(Component original, Cloner.Map map)
-        {
-            base.CopyEngineState(original, map);
-            if (original is RectTransform rect)
-            {
-                sizeDelta = rect.sizeDelta;
-            }
-        }
     }
 }
