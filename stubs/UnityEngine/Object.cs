@@ -40,10 +40,7 @@ namespace UnityEngine
         /// </summary>
         public static void Destroy(Object obj)
         {
-            if (!(obj is RenderTexture texture))
-            {
-                throw new NotSupportedException("Destroy frees RenderTextures here, not " + (obj is null ? "null" : "a " + obj.GetType().Name) + ".");
-            }
+            var texture = (RenderTexture)obj;
             texture.Release();
             texture.IsDestroyed = true;
         }
