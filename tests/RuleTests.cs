@@ -76,7 +76,7 @@ namespace StackEyes.Tests
             session.Stack(1.1f);
             Assert.Equal(0, highScores);
 
-            // A plain landing after a perfect one clears the streak.
+            // A landing well short of the centre is plain, and clears the streak.
             session = Play.Started(c =>
             {
                 Play.StonesOnly(c);
@@ -85,7 +85,7 @@ namespace StackEyes.Tests
             });
             Assert.Equal(2, session.Scene.Score.Multiplier);
             var score = session.Scene.Score.Score;
-            session.Stack(0.97f);
+            session.Stack(1.0f);
             Assert.Equal(1, session.Scene.Score.Multiplier);
             Assert.Equal(score + 1, session.Scene.Score.Score);
         }
