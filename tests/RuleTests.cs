@@ -3,6 +3,7 @@ using H.Common;
 using H.Games.StackEyes.Common;
 using H.Games.StackEyes.Gameconfig;
 using H.Games.StackEyes.Gameplay.Common.Math;
+using H.Games.StackEyes.Gameplay.Controllers.Misc;
 using H.Games.StackEyes.Gameplay.Game;
 using H.Games.StackEyes.Gameplay.Game.Player;
 using H.Games.StackEyes.Gameplay.Game.Stack.Obstacles;
@@ -202,16 +203,37 @@ namespace StackEyes.Tests
             session = Play.Started(c => Play.ObstaclesOnly(c, c.SpikyStones));
             var spike = session.Coming;
             Assert.True(session.Until(() => Play.TimeToCenter(spike) <= 0.6f));
-            session.Run("tap");
-            session.Wait(0.5f);
+            session.Run("press");
+            session.Wait(0.1f);
             var slowed = Time.timeScale;
             Assert.True(slowed < 1);
 
+            // Each ramp holds while paused and goes on after.
             session.Run("pause");
             session.Run("pause");
+            session.Wait(0.5f);
+            Assert.Equal(0, Time.timeScale);
             session.Run("resume");
 
             Assert.Equal(slowed, Time.timeScale);
+            Assert.True(session.Until(() => Time.timeScale == 0.3f, 1));
+
+            Assert.True(session.Until(() => session.Scene.Tutorial.GetComponent<Animator>().GetInteger("phase") == 3, 1));
+            session.Run("release");
+            session.Wait(0.1f);
+            session.Run("pause");
+            session.Wait(0.5f);
+            Assert.Equal(0, Time.timeScale);
+            session.Run("resume");
+            Assert.True(session.Until(() => Time.timeScale == 1, 1));
+
+            // A second slow-down while slowed still speeds up to the normal scale.
+            var time = Object.FindObjectOfType<TimeController>();
+            time.SlowDown();
+            session.Wait(0.5f);
+            time.SlowDown();
+            time.SpeedUp();
+            Assert.True(session.Until(() => Time.timeScale == 1, 1));
         }
 
         [Fact]

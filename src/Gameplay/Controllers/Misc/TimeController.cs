@@ -28,8 +28,8 @@ namespace H.Games.StackEyes.Gameplay.Controllers.Misc
 
         private IEnumerator SlowDownCoroutine()
         {
-            // A second SlowDown while already slowed captures the reduced scale as the default.
-            defaultTimeScale = Time.timeScale;
+            // A second SlowDown while already slowed keeps the normal scale as the default.
+            defaultTimeScale = Mathf.Max(defaultTimeScale, Time.timeScale);
 
             while (Time.timeScale > minTimeScale)
             {
@@ -45,6 +45,11 @@ namespace H.Games.StackEyes.Gameplay.Controllers.Misc
                 }
 
                 yield return null;
+                // A paused game (time scale 0) holds the ramp until it resumes.
+                while (Time.timeScale == 0)
+                {
+                    yield return null;
+                }
             }
         }
 
@@ -68,6 +73,11 @@ namespace H.Games.StackEyes.Gameplay.Controllers.Misc
                 }
 
                 yield return null;
+                // A paused game (time scale 0) holds the ramp until it resumes.
+                while (Time.timeScale == 0)
+                {
+                    yield return null;
+                }
             }
         }
     }
