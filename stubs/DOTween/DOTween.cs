@@ -170,10 +170,6 @@ namespace DG.Tweening
         /// <summary>Changes the audio source's volume to endValue over duration seconds.</summary>
         public static Tween DOFade(this AudioSource target, float endValue, float duration)
         {
-            if (target == null)
-            {
-                return TweenRunner.Start(null, duration, null);
-            }
             float start = target.volume;
             return TweenRunner.Start(target, duration, t => target.volume = Mathf.Lerp(start, endValue, t));
         }

@@ -40,7 +40,11 @@ namespace H.Games.StackEyes.Gameplay.Sound
                 to.Play();
                 // The source fading out is paused, not stopped, so it resumes from the same point
                 // later.
-                from.DOFade(0f, duration).OnComplete(() => from.Pause());
+                // Before the first call no source plays, so there is none to fade out.
+                if (from != null)
+                {
+                    from.DOFade(0f, duration).OnComplete(() => from.Pause());
+                }
                 to.DOFade(1f, duration);
             }
         }
