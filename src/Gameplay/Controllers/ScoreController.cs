@@ -60,6 +60,7 @@ namespace H.Games.StackEyes.Gameplay.Controllers
         public void Reset()
         {
             multiplier = 1;
+            maxMultiplierReached = false;
             score = 0;
         }
 
