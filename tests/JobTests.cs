@@ -199,6 +199,14 @@ namespace StackEyes.Tests
             Assert.Same(lowest.GetSpriteCollection().Sprites[1], lowest.GetComponent<SpriteRenderer>().sprite);
             Assert.True(session.Until(() => scene.GroundView.localPosition != Vector3.zero, 0.2f));
 
+            // Once its pool comes round, the damaged stone comes again whole.
+            session.Run("release");
+            while (session.Coming != lowest)
+            {
+                session.Stack();
+            }
+            Assert.Same(lowest.GetSpriteCollection().Sprites[0], lowest.GetComponent<SpriteRenderer>().sprite);
+
             session = Play.Started(c => Play.ObstaclesOnly(c, null));
             scene = session.Scene;
             var fragile = session.Coming;

@@ -95,11 +95,17 @@ namespace H.Games.StackEyes.Gameplay.Game.Stack.Obstacles
 
         public override void Reset()
         {
-            // Fields are written directly, so no sprite reload happens here. perfect and extra are
-            // left as they are.
+            // Fields are written directly and the look is reloaded once, for a pooled stone that
+            // already has its sprites. extra is left as it is.
             stackedUp = false;
             shouldStackUpPerfectly = false;
             damageLevel = 0;
+            perfect = false;
+
+            if (spriteCollection != null)
+            {
+                UpdateLook();
+            }
 
             base.Reset();
         }
