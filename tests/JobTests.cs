@@ -36,6 +36,7 @@ namespace StackEyes.Tests
         {
             var session = Play.Start();
             var scene = session.Scene;
+            var chance = Random.value;
 
             Assert.True(HCommon.Game.StartScreenShown);
             Assert.Equal("0", Hud);
@@ -48,6 +49,10 @@ namespace StackEyes.Tests
             Assert.Equal(JumpController.StateEnum.Jumping, scene.Jump.State);
             Assert.True(session.Until(() => scene.Score.Score == 1));
             Assert.True(scene.Stack.GetStone(0).StackedUp);
+
+            // Each start brings chances of its own.
+            Play.Start();
+            Assert.NotEqual(chance, Random.value);
         }
 
         [Fact]

@@ -134,7 +134,7 @@ namespace StackEyes.Tests
         [Fact]
         public void GroupSpawnerProbabilityAndInterval()
         {
-            var session = Play.Started(c => c.SlowStones.ProbabilityMultiplier = 2);
+            var session = Play.Start(c => c.SlowStones.ProbabilityMultiplier = 2);
             var slow = GameObject.Find("SlowStones").GetComponent<GroupSpawner>();
             var balls = GameObject.Find("Balls").GetComponent<GroupSpawner>();
 

@@ -57,9 +57,8 @@ namespace H.Games.StackEyes.Gameplay.Controllers
 
         private void Awake()
         {
-            // Seeds from whole seconds since startup, so launches within the same second share a
-            // sequence.
-            Random.InitState(Mathf.RoundToInt(Time.realtimeSinceStartup));
+            // Seeds from the system clock, so each launch gets a sequence of its own.
+            Random.InitState((int)System.DateTime.Now.Ticks);
         }
 
         private void OnEnable()
