@@ -458,6 +458,12 @@ namespace StackEyes.Tests
             Assert.True(session.Until(() => Object.FindObjectOfType<StarSpawner>().GetComponentsInChildren<Star>().Any(s => s.State == Star.StateEnum.Visible)));
             Assert.True(scene.Mountains.position.y > mountains);
 
+            // A tree that meets another tree stays up; the player knocked into one fells it.
+            var place = scene.Trees[1].transform.position;
+            scene.Trees[1].transform.position = scene.Trees[0].transform.position + Vector3.right * 0.5f;
+            session.Wait(0.1f);
+            Assert.All(scene.Trees, t => Assert.Equal(RigidbodyType2D.Kinematic, t.GetComponent<Rigidbody2D>().bodyType));
+            scene.Trees[1].transform.position = place;
             session.Die();
             Assert.True(session.Until(() => scene.Trees.Any(t => t.GetComponent<Rigidbody2D>().bodyType == RigidbodyType2D.Dynamic), 5));
             Assert.True(session.Until(() => GameObject.Find("GroundTiles").transform.position.x != 0, 10));

@@ -58,9 +58,4 @@ namespace UnityEngine
             isPlaying = false;
         }
     }
-
-    /// <summary>The engine's terrain tree component (a marker the game's Tree script looks for).</summary>
-    public sealed class Tree : Component
-    {
-    }
 }

@@ -21,9 +21,9 @@ namespace H.Games.StackEyes.Gameplay.Game.Level
         private void OnTriggerEnter2D(Collider2D other)
         {
 
-            // Any collider without a UnityEngine.Tree component makes this tree fall by turning
-            // its body dynamic; the check is against the engine's Tree type, not this class.
-            if (other.GetComponent<UnityEngine.Tree>() == null)
+            // Any collider that is not another of these trees makes this tree fall by turning its
+            // body dynamic.
+            if (other.GetComponent<Tree>() == null)
             {
                 rigidBody.bodyType = RigidbodyType2D.Dynamic;
             }
