@@ -267,18 +267,18 @@ namespace UnityEngine
         /// <summary>
         /// Components of type T (a class or an interface) on this object and its descendants that are
         /// active in the hierarchy, disabled behaviours included. Template objects under a scene
-        /// object are not searched.
+        /// object are not searched. With includeInactive, inactive objects are searched too.
         /// </summary>
-        public T[] GetComponentsInChildren<T>()
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var result = new List<T>();
-            Collect(this, IsTemplate, result);
+            Collect(this, IsTemplate, includeInactive, result);
             return result.ToArray();
         }
 
-        private static void Collect<T>(GameObject go, bool callerIsTemplate, List<T> result)
+        private static void Collect<T>(GameObject go, bool callerIsTemplate, bool includeInactive, List<T> result)
         {
-            if (go.IsDestroyed || !go.activeInHierarchy)
+            if (go.IsDestroyed || (!includeInactive && !go.activeInHierarchy))
             {
                 return;
             }
@@ -295,7 +295,7 @@ namespace UnityEngine
             }
             foreach (Transform child in go.transform.Children.ToArray())
             {
-                Collect(child.gameObject, callerIsTemplate, result);
+                Collect(child.gameObject, callerIsTemplate, includeInactive, result);
             }
         }
     }
@@ -324,9 +324,9 @@ namespace UnityEngine
             return gameObject.GetComponent<T>();
         }
 
-        public T[] GetComponentsInChildren<T>()
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
-            return gameObject.GetComponentsInChildren<T>();
+            return gameObject.GetComponentsInChildren<T>(includeInactive);
         }
 
         /// <summary>Copies the engine's own state of this component from the original when a template is instantiated.</summary>

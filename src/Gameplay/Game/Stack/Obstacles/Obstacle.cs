@@ -99,7 +99,7 @@ namespace H.Games.StackEyes.Gameplay.Game.Stack.Obstacles
         /// </summary>
         public void ResetWithChildren()
         {
-            var resettables = GetComponentsInChildren<IResettable>();
+            var resettables = GetComponentsInChildren<IResettable>(true);
 
             foreach (var resettable in resettables)
             {
