@@ -128,6 +128,7 @@ namespace H.Games.StackEyes.Screenshots
 			texture2D.ReadPixels(new Rect(0, 0, (int)resolution.x, (int)resolution.y), 0, 0);
 			SaveScreenshot(GetScreenShotName(type), texture2D);
 			Clear(renderTexture);
+			Destroy(texture2D);
 		}
 
 		private void AdjustCameraSize(Vector2 resolution)

@@ -35,14 +35,18 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Destroys a RenderTexture, the only object the scripts destroy: its pixels are freed and
-        /// it compares equal to null afterwards.
+        /// Destroys a texture, the only objects the scripts destroy: its pixels are freed and it
+        /// compares equal to null afterwards.
         /// </summary>
         public static void Destroy(Object obj)
         {
-            var texture = (RenderTexture)obj;
-            texture.Release();
-            texture.IsDestroyed = true;
+            obj.Release();
+            obj.IsDestroyed = true;
+        }
+
+        /// <summary>Frees the pixels a texture holds.</summary>
+        internal virtual void Release()
+        {
         }
 
         /// <summary>The first live component of type T on an active scene object (templates are not searched).</summary>

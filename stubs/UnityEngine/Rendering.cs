@@ -82,7 +82,7 @@ namespace UnityEngine
             }
         }
 
-        internal void Release()
+        internal override void Release()
         {
             pixels?.Dispose();
             pixels = null;
@@ -111,6 +111,11 @@ namespace UnityEngine
             // RGB24 has no alpha channel: the texture is opaque.
             pixels = new SKBitmap(new SKImageInfo(width, height, SKColorType.Rgba8888, SKAlphaType.Opaque));
             pixels.Erase(SKColors.Black);
+        }
+
+        internal override void Release()
+        {
+            pixels.Dispose();
         }
 
         /// <summary>
