@@ -438,7 +438,7 @@ namespace StackEyes.Example
                 {
                     template.AddComponent<TrailRenderer>();
                     template.AddComponent<AxisTrailRenderer>().Set("axis", Vector3.right).Set("ignoreDirection", true)
-                        .Set("minTrailSpeed", 0.01f).Set("errorTolerance", 0.1f);
+                        .Set("minTrailSpeed", 0.004f).Set("errorTolerance", 0.1f);
                 }
 
                 var spawner = Child(name + "s", scenery).AddComponent<FlyObjectSpawner>();

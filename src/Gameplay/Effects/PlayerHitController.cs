@@ -60,15 +60,15 @@ namespace H.Games.StackEyes.Gameplay.Effects
             if (((playerSizeAngle < distanceAngle) && (distanceAngle < Mathf.PI - playerSizeAngle)) ||
                 ((Mathf.PI + playerSizeAngle < distanceAngle) && (distanceAngle < 2 * Mathf.PI - playerSizeAngle)))
             {
-                // Top or bottom edge: the half height is scaled by the sine of the direction
+                // Top or bottom edge: the half height is divided by the sine of the direction
                 // angle.
-                return distance.normalized * playerSize.y / 2 * Mathf.Abs(Mathf.Sin(distanceAngle));
+                return distance.normalized * playerSize.y / 2 / Mathf.Abs(Mathf.Sin(distanceAngle));
             }
             else
             {
-                // Left or right edge: the half width is scaled by the cosine of the direction
+                // Left or right edge: the half width is divided by the cosine of the direction
                 // angle.
-                return distance.normalized * playerSize.x / 2 * Mathf.Abs(Mathf.Cos(distanceAngle));
+                return distance.normalized * playerSize.x / 2 / Mathf.Abs(Mathf.Cos(distanceAngle));
             }
         }
 

@@ -59,8 +59,8 @@ namespace H.Games.StackEyes.Gameplay.Game
             if (moving)
             {
                 Move ();
-                // The X check runs before the Y check, so a diagonal path that stops on X still
-                // raises OnStopped again when Y also passes.
+                // The X check runs before the Y check; a path that stops on X is not checked on Y,
+                // so OnStopped is raised once.
                 if (ShouldChangeXDirection ())
                 {
                     if (reversible)
@@ -72,7 +72,7 @@ namespace H.Games.StackEyes.Gameplay.Game
                         OnStopped.Invoke ();
                     }
                 }
-                if (ShouldChangeYDirection ())
+                if (moving && ShouldChangeYDirection ())
                 {
                     if (reversible)
                         ChangeYDirection ();

@@ -34,12 +34,13 @@ namespace H.Games.StackEyes.Gameplay.Renderers
             {
                 trailRenderer.Clear();
             }
+
+            prevPosition = transform.position;
         }
 
         private bool ShouldClearRenderer()
         {
-            // prevPosition is set only at start, so this is the offset from the start position,
-            // not per-frame movement.
+            // The movement since the last frame.
             var delta = transform.position - prevPosition;
 
             if (delta.magnitude < minTrailSpeed)

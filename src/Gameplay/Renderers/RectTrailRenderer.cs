@@ -78,7 +78,9 @@ namespace H.Games.StackEyes.Gameplay.Renderers
             var prevAngle = CalculateAngle(prevDirection);
             var currentAngle = CalculateAngle(direction);
 
-            if (Mathf.Abs(prevAngle - currentAngle) > maxChangeAngle)
+            // A turn across minus pi and pi is the short way round.
+            var angleChange = Mathf.Abs(prevAngle - currentAngle);
+            if (Mathf.Min(angleChange, 2 * Mathf.PI - angleChange) > maxChangeAngle)
             {
                 return true;
             }

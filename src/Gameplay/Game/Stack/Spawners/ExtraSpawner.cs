@@ -29,9 +29,9 @@ namespace H.Games.StackEyes.Gameplay.Game.Stack.Spawners
         /// </summary>
         public override Obstacle Spawn(float leftBound, float rightBound, float stackHeight, int index, bool forceStandard)
         {
-            index++;
+            this.index++;
 
-            if (index % 2 == 0)
+            if (this.index % 2 == 0)
             {
                 return leftSpawnerConfig.Spawn(leftBound, 0, stackHeight, index, forceStandard);
             }
