@@ -13,7 +13,7 @@ namespace DG.Tweening
     /// A running tween: it moves its value linearly from what it was when the tween was made to
     /// the end value over the duration, in scaled time, ticked by the loop once per frame after the
     /// coroutines. A duration of 0 sets the end value at once; its OnComplete then runs on the next
-    /// tick. A tween whose target is null or gets destroyed is dropped without completing.
+    /// tick. A tween whose target gets destroyed is dropped without completing.
     /// </summary>
     public sealed class Tween
     {
@@ -44,14 +44,7 @@ namespace DG.Tweening
 
         internal bool TargetGone
         {
-            get
-            {
-                if (target is null)
-                {
-                    return true;
-                }
-                return target is UnityEngine.Object engineObject && engineObject == null;
-            }
+            get { return target is UnityEngine.Object engineObject && engineObject == null; }
         }
 
         /// <summary>Sets the value for the time passed; true when the end is reached.</summary>
@@ -148,10 +141,6 @@ namespace DG.Tweening
         /// <summary>Moves the transform's world position to endValue over duration seconds.</summary>
         public static Tween DOMove(this Transform target, Vector3 endValue, float duration)
         {
-            if (target == null)
-            {
-                return TweenRunner.Start(null, duration, null);
-            }
             Vector3 start = target.position;
             return TweenRunner.Start(target, duration, t => target.position = start + (endValue - start) * t);
         }
@@ -159,10 +148,6 @@ namespace DG.Tweening
         /// <summary>Changes the sprite renderer's colour to endValue over duration seconds.</summary>
         public static Tween DOColor(this SpriteRenderer target, Color endValue, float duration)
         {
-            if (target == null)
-            {
-                return TweenRunner.Start(null, duration, null);
-            }
             Color start = target.color;
             return TweenRunner.Start(target, duration, t => target.color = Color.Lerp(start, endValue, t));
         }
