@@ -101,9 +101,9 @@ namespace StackEyes.Tests
 
             session.Run("press");
             session.Wait(0.4f);
-            Assert.Equal(1.2f, scene.Jump.Multiplayer, 3);
+            Assert.Equal(1.2f, scene.Jump.Multiplier, 3);
             session.Wait(0.6f);
-            Assert.Equal(0.6f, scene.Jump.Multiplayer, 3);
+            Assert.Equal(0.6f, scene.Jump.Multiplier, 3);
             session.Run("release");
             session.Wait(0.05f);
             session.Run("tap");

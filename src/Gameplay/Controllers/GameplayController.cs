@@ -126,7 +126,7 @@ namespace H.Games.StackEyes.Gameplay.Controllers
             }
             else if (stone.ShouldStackUpPerfectly)
             {
-                scoreController.IncreaseMultiplayer();
+                scoreController.IncreaseMultiplier();
                 scoreController.IncreaseScoreByMultiplier();
 
                 // Reaching the maximum multiplier starts a bonus round: time slows and extra

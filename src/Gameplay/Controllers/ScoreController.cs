@@ -64,7 +64,7 @@ namespace H.Games.StackEyes.Gameplay.Controllers
             score = 0;
         }
 
-        public void IncreaseMultiplayer()
+        public void IncreaseMultiplier()
         {
             // With a maximum of 1 or less the multiplier never grows; once the maximum is reached
             // further calls do nothing until ClearMultiplier.

@@ -64,7 +64,7 @@ namespace H.Games.StackEyes.Gameplay.Game.Player
         /// <summary>
         /// The gravity multiplier in force: the body's gravity scale.
         /// </summary>
-        public float Multiplayer
+        public float Multiplier
         {
             get { return body.gravityScale; }
             private set { body.gravityScale = value; }
@@ -91,7 +91,7 @@ namespace H.Games.StackEyes.Gameplay.Game.Player
         public void Reset()
         {
             extraJumpable = false;
-            Multiplayer = jumpMultiplier;
+            Multiplier = jumpMultiplier;
             State = StateEnum.Standing;
         }
 
@@ -106,7 +106,7 @@ namespace H.Games.StackEyes.Gameplay.Game.Player
         public void Jump()
         {
             jumpTime = 0;
-            Multiplayer = jumpMultiplier;
+            Multiplier = jumpMultiplier;
 
             if (extraJumpable)
             {
@@ -123,7 +123,7 @@ namespace H.Games.StackEyes.Gameplay.Game.Player
 
         public void Land()
         {
-            Multiplayer = jumpMultiplier;
+            Multiplier = jumpMultiplier;
             State = StateEnum.Standing;
         }
 
@@ -135,7 +135,7 @@ namespace H.Games.StackEyes.Gameplay.Game.Player
             }
             else if (state != StateEnum.StrongFalling)
             {
-                Multiplayer = strongFallMultiplier;
+                Multiplier = strongFallMultiplier;
                 body.velocity = Vector2.down * strongFallVelocity;
                 State = StateEnum.StrongFalling;
             }
@@ -155,7 +155,7 @@ namespace H.Games.StackEyes.Gameplay.Game.Player
                     }
                     else if (input.IsPressed && jumpTime > softFlyDelay)
                     {
-                        Multiplayer = softFlyMultiplier;
+                        Multiplier = softFlyMultiplier;
                         State = StateEnum.SoftFlying;
                     }
                     break;
@@ -183,12 +183,12 @@ namespace H.Games.StackEyes.Gameplay.Game.Player
         {
             if (input.IsPressed)
             {
-                Multiplayer = softFallMultiplier;
+                Multiplier = softFallMultiplier;
                 State = StateEnum.SoftFalling;
             }
             else
             {
-                Multiplayer = jumpMultiplier;
+                Multiplier = jumpMultiplier;
                 State = StateEnum.SimpleFalling;
             }
         }

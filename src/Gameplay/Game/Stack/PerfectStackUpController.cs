@@ -145,7 +145,7 @@ namespace H.Games.StackEyes.Gameplay.Game.Stack
             var playerDisplacementY = playerBody.velocity.y * Time.deltaTime;
             // The change in the player's per-step displacement during one step under scaled
             // gravity.
-            var playerAccelerationY = Physics2D.gravity.y * playerJumpController.Multiplayer * Time.deltaTime * Time.deltaTime;
+            var playerAccelerationY = Physics2D.gravity.y * playerJumpController.Multiplier * Time.deltaTime * Time.deltaTime;
 
             // Replace 'playerDisplacement * playerTime' with 'Distance = a * t^2 / 2 + v * t'.
 
