@@ -125,7 +125,7 @@ namespace H.Games.StackEyes.Screenshots
 			RenderTexture.active = renderTexture;
 			theCamera.targetTexture = renderTexture;
 			theCamera.Render();
-			texture2D.ReadPixels(new Rect(0, 0, (int)resolution.x, (int)resolution.y), 0, 0);
+			texture2D.ReadPixels(new Rect(0, 0, resolution.x, resolution.y), 0, 0);
 			SaveScreenshot(GetScreenShotName(type), texture2D);
 			Clear(renderTexture);
 			Destroy(texture2D);
@@ -139,7 +139,7 @@ namespace H.Games.StackEyes.Screenshots
 		{
 			// Keeps the canvas 1080 units high and scales its width to the target aspect, e.g.
 			// 1242x2208 gives a ratio of 0.489 and a width of about 607.5.
-			var ratio = (float)CANVAS_SCALER_RES_Y / resolution.y;
+			var ratio = CANVAS_SCALER_RES_Y / resolution.y;
 			var gameplayCanvasTransform = gameplayCanvas.GetComponent<RectTransform>();
 			var windowsCanvasTransform = windowsCanvas.GetComponent<RectTransform>();
 			gameplayCanvasTransform.sizeDelta = new Vector2(ratio * resolution.x, CANVAS_SCALER_RES_Y);

@@ -166,8 +166,8 @@ namespace H.Games.StackEyes.Gameplay.Controllers
 
         private void StackUpExtraStones()
         {
-            // Includes inactive-free children only; stones already stacked are skipped so StackUp
-            // is not repeated.
+            // Active children only; stones already stacked are skipped so StackUp is not
+            // repeated.
             Stone[] stones = GetComponentsInChildren<Stone>();
             foreach (Stone item in stones)
             {
@@ -272,9 +272,8 @@ namespace H.Games.StackEyes.Gameplay.Controllers
         public void ContinueGame()
         {
             UnpauseGame();
-            // Runs before the height update so obstacles are judged against the refreshed stack
-            // height only after it is recalculated on the next line is not the case; they use the
-            // current height.
+            // Runs before the height update, so obstacles are judged against the stack height
+            // from before the death.
             DeactivateObstacles(this);
             stackHeightController.UpdateToActualHeight();
             ResetObjects(playerController);

@@ -20,10 +20,9 @@ namespace H.Games.StackEyes.Gameplay.Game
         /// </summary>
         void OnCollisionEnter2D(Collision2D other)
         {
-            Collider2D otherCollider2D = other.collider;
 			if (OnCollided != null)
 			{
-				OnCollided(otherCollider2D);
+				OnCollided(other.collider);
 			}
         }
 	}

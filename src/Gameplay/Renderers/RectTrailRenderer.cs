@@ -61,9 +61,7 @@ namespace H.Games.StackEyes.Gameplay.Renderers
 
         private Vector2 CalculateDirection()
         {
-            var delta = transform.position - prevPosition;
-
-            return delta;
+            return transform.position - prevPosition;
         }
 
         private bool ShouldClearRenderer(Vector2 direction)
@@ -120,9 +118,7 @@ namespace H.Games.StackEyes.Gameplay.Renderers
 
         private float CalculateAngle(Vector2 vector)
         {
-            var angle = Mathf.Atan2(vector.y, vector.x);
-
-            return angle;
+            return Mathf.Atan2(vector.y, vector.x);
         }
 
         private bool IsHorizontalAngle(float angle)

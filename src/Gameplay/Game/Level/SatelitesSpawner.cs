@@ -16,11 +16,11 @@ namespace H.Games.StackEyes.Gameplay.Game.Level
             // Overwrites only the vertical band of each spawner's area from the game config, so
             // designers tune satellite height in one place while the horizontal range stays as set
             // on each spawner.
-            StackEyesCustomConfig _config = HCommon.Config.GetGameConfig().CustomConfig as StackEyesCustomConfig;
-            foreach (FlyObjectSpawner spawner in this.spawners)
+            StackEyesCustomConfig config = HCommon.Config.GetGameConfig().CustomConfig as StackEyesCustomConfig;
+            foreach (FlyObjectSpawner spawner in spawners)
             {
-                spawner.SpawnArea.yMin = _config.SatelitesHeight.Min;
-                spawner.SpawnArea.yMax = _config.SatelitesHeight.Max;
+                spawner.SpawnArea.yMin = config.SatelitesHeight.Min;
+                spawner.SpawnArea.yMax = config.SatelitesHeight.Max;
             }
 		}
 	}

@@ -97,8 +97,8 @@ namespace H.Games.StackEyes.Gameplay.Game.Stack
             // With no live previous stone, only the center test applies.
             if (prev != null && prev.gameObject.activeSelf && !prev.Dead)
             {
-                var prevRigibody = prev.GetComponent<Rigidbody2D>();
-                var diff = Mathf.Abs(stoneRigidbody.position.x - prevRigibody.position.x);
+                var prevRigidbody = prev.GetComponent<Rigidbody2D>();
+                var diff = Mathf.Abs(stoneRigidbody.position.x - prevRigidbody.position.x);
                 var prevWidth = prev.GetWidth();
                 var margin = prevStackUpMarginController.GetValue(index);
 

@@ -110,9 +110,9 @@ namespace H.Games.StackEyes.Gameplay.Game.Stack.Spawners
 
         private void ProcessStoneCreated(Stone stone)
         {
-            var changeProbability = Random.value;
+            var chance = Random.value;
             // Extra stones never carry a coin. Chance depends on the stack index.
-            if (!stone.Extra && changeProbability < spawnProbability.GetValue(stackController.CurrentIndex))
+            if (!stone.Extra && chance < spawnProbability.GetValue(stackController.CurrentIndex))
             {
                 Spawn(stone);
             }

@@ -49,28 +49,28 @@ namespace H.Games.StackEyes.Scripts.Gameplay.Game.Common
             transform.position = new Vector3 (transform.position.x, targetHeight, transform.position.z);
         }
 
-        private float GetTargetHeight (float sy)
+        private float GetTargetHeight (float sourceHeight)
         {
             // Clamping is done by hand for both directions of the source range. When start and end
             // are equal, every height is caught by one of the clamps, so the linear function never
             // sees a zero-width range.
             if (startSourceHeight <= endSourceHeight)
             {
-                if (sy <= startSourceHeight)
+                if (sourceHeight <= startSourceHeight)
                     return startTargetHeight;
-                if (sy >= endSourceHeight)
+                if (sourceHeight >= endSourceHeight)
                     return endTargetHeight;
             }
 
             if (startSourceHeight >= endSourceHeight)
             {
-                if (sy >= startSourceHeight)
+                if (sourceHeight >= startSourceHeight)
                     return startTargetHeight;
-                if (sy <= endSourceHeight)
+                if (sourceHeight <= endSourceHeight)
                     return endTargetHeight;
             }
 
-            return function.F (sy);
+            return function.F (sourceHeight);
         }
 
         #endregion

@@ -19,18 +19,18 @@ namespace H.Games.StackEyes.Scripts.Gameplay.Game.Common
 
         private void Update ()
         {
-            float ucx = transform.position.x;
+            float centerX = transform.position.x;
             // Each step is 3 × width. With a width of 10 and the target 20 left of the centre, one
             // step of 30 leaves it 10 to the right.
-            while (target.position.x - ucx < -1.5f * width)
-                ucx -= 3f * width;
+            while (target.position.x - centerX < -1.5f * width)
+                centerX -= 3f * width;
 
-            while (target.position.x - ucx > 1.5f * width)
-                ucx += 3f * width;
+            while (target.position.x - centerX > 1.5f * width)
+                centerX += 3f * width;
 
             // Small differences are skipped so the position is written only when a jump happened.
-            if (System.Math.Abs (ucx - transform.position.x) > 0.05f)
-                transform.position = new Vector3 (ucx, transform.position.y, transform.position.z);
+            if (System.Math.Abs (centerX - transform.position.x) > 0.05f)
+                transform.position = new Vector3 (centerX, transform.position.y, transform.position.z);
 
         }
 
