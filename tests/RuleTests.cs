@@ -15,7 +15,7 @@ using Xunit;
 namespace StackEyes.Tests
 {
     /// <summary>
-    /// The rules the jobs rest on, each where it can break.
+    /// The rules that play rests on, each where it can break.
     /// </summary>
     public class RuleTests : System.IDisposable
     {

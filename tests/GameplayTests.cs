@@ -17,9 +17,9 @@ using Xunit;
 namespace StackEyes.Tests
 {
     /// <summary>
-    /// One test for each job a player can do, on the start's scene.
+    /// One test for each thing a player can do, on the start's scene.
     /// </summary>
-    public class JobTests : System.IDisposable
+    public class GameplayTests : System.IDisposable
     {
         public void Dispose()
         {
